@@ -1,0 +1,52 @@
+using System;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace DalvaLor.GUI.GenericControls.Dialogs
+{
+	/// <summary>
+	/// Summary description for BrowseForImageDialog.
+	/// </summary>
+	public class BrowseForImageDialog
+	{
+		/// <summary>
+		/// Sends keystrokes to the file dialog from a second thread to change its view.
+		/// </summary>
+		static void SendKeyThreadStart()
+		{
+			// Waits so the modal dialog is open before the keys arrive.
+			Thread.Sleep(100); //make sure the dialog comes first
+			SendKeys.SendWait(@"+{TAB 3}{RIGHT 2}{DOWN 2}{ENTER}{TAB 3}");
+		}
+		
+		/// <summary>
+		/// True for Windows NT with major version above 4 and minor above 0, for example 5.1 but
+		/// not 6.0.
+		/// </summary>
+		public static bool IsXP()
+		{
+			return (System.Environment.OSVersion.Platform == System.PlatformID.Win32NT &&
+				System.Environment.OSVersion.Version.Major > 4 &&
+				System.Environment.OSVersion.Version.Minor > 0);
+		}
+
+		/// <summary>
+		/// Returns the chosen file path, or null if the dialog is not confirmed with OK.
+		/// </summary>
+		public static string ShowDialog(string startDirectory)
+		{
+			OpenFileDialog d = new OpenFileDialog();
+			d.InitialDirectory = startDirectory;
+			// Puts the process's current directory back after the dialog closes.
+			d.RestoreDirectory = true;
+			if (IsXP())
+			{
+				Thread ft = new Thread(new ThreadStart(SendKeyThreadStart));
+				ft.Start();
+			}
+			if (d.ShowDialog() == DialogResult.OK)
+				return d.FileName;
+			return null;
+		}
+	}
+}

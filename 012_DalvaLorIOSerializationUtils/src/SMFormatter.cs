@@ -1,0 +1,708 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Xml;
+
+namespace DalvaLor.IO.SerializationUtils
+{
+	public class SMFormatter : Formatter
+	{
+		private XmlDocument doc;
+		private XmlElement root;
+		private int nextId=0;
+		private Hashtable table=new Hashtable();
+		private Hashtable versions=new Hashtable();
+		private XmlElement serializingElement;
+		private Stack refTypeStack=new Stack();
+		
+		private Type WritingRefType
+		{
+			get{return refTypeStack.Peek() as Type;}
+		}
+		private int GetRefId(object obj)
+		{
+			int retVal;
+			if (!table.ContainsKey(obj))
+			{
+			 	table[obj]=retVal=nextId++;   // Assigns a unique reference id if not yet assigned
+			}
+			else
+			{
+				retVal=(int) table[obj];
+			}
+			return retVal;
+		}
+		
+		
+		/// <summary>
+		/// Serializes to a stream
+		/// </summary>
+		public override void Serialize(Stream stream, object obj)
+		{
+			table.Clear();
+			lock (this)
+			{
+				doc=new XmlDocument();
+				XmlDeclaration dec=doc.CreateXmlDeclaration("1.0","","");
+				doc.PrependChild(dec);
+				Schedule(obj);
+			
+				root=doc.CreateElement("root");
+				root.SetAttribute("xmlns:xsd","http://www.w3.org/2001/XMLSchema");
+				root.SetAttribute("xmlns:xsi","http://www.w3.org/2001/XMLSchema-instance");
+				doc.AppendChild(root);
+				long objID;
+				while((obj=GetNext(out objID))!=null)
+				{
+					serializingElement=doc.CreateElement("object");
+					root.AppendChild(serializingElement);
+					int id=GetRefId(obj);
+					serializingElement.SetAttribute("ref",id.ToString());
+					serializingElement.SetAttribute("type",obj.GetType().FullName);
+					serializingElement.SetAttribute("assembly",obj.GetType().Assembly.GetName().Name);
+					WriteAndSchedule(obj);
+					
+				}
+				doc.Save(stream);
+			}
+			
+		}
+		//writes the actual objects, scheduling the referenced objects
+		private void WriteAndSchedule(object obj)
+		{
+			ISerializable serializable=obj as ISerializable;
+			if (obj==null)
+			{
+				serializingElement.SetAttribute("null","true");
+				return;
+			}
+			//objects are either ISerializable or are fields
+			if (serializable!=null)
+			{
+				SerializationInfo info=new SerializationInfo(obj.GetType(),new FormatterConverter());
+				serializable.GetObjectData(info,Context);
+				SerializationInfoEnumerator entries=info.GetEnumerator();
+				while (entries.MoveNext())
+				{
+					SerializationEntry entry=entries.Current;
+					WriteMember(entry.Name,entry.Value,null);
+					if (!entry.ObjectType.IsValueType && entry.Value!=null && entry.ObjectType!= typeof(string))
+					{
+						if (!entry.ObjectType.IsClass)
+						{
+							throw new ApplicationException("Only expected classes as reference types... sorry...");
+						}
+						Schedule(entry.Value);
+					}
+					
+				}
+			}
+			else if (obj.GetType().IsArray)
+			{
+				Array array=obj as Array;
+				ICollection coll=obj as ICollection;
+				if (array.Rank>1)
+					throw new ApplicationException("Multi-dim arrays not yet supported");
+				string arrayBounds="";
+				for(int i=0;i<array.Rank;i++)
+				{
+					if (array.GetLowerBound(i)!=0)
+						throw new ApplicationException("Non-zero based array dimensions not yet supported");
+					if (arrayBounds!="")
+						arrayBounds+=",";
+					arrayBounds+=array.GetLength(i);
+				}
+				serializingElement.SetAttribute("lengths",arrayBounds);
+					
+				// this ugly bit is required to group everything under <item
+				XmlElement saveParent=serializingElement;
+				foreach(object item in coll)
+				{
+					if (item==null)
+					{
+						WriteNull("item");
+					}
+					else
+					{
+						WriteMember("item",item,array.GetType().GetElementType());
+					}
+				}
+				serializingElement=saveParent;
+			}
+			else
+			{
+				MemberInfo[] members = FormatterServices.GetSerializableMembers(obj.GetType(),Context);
+				foreach (MemberInfo memberInfo in members)
+				{
+					FieldInfo field = memberInfo as FieldInfo;
+					if (field==null)
+						throw new ApplicationException("Expected fields only... sorry...");
+					object val=field.GetValue(obj);
+					WriteMember(field.Name,val,field.FieldType);
+					if (!field.FieldType.IsValueType && val!=null && field.FieldType!=typeof(string))
+					{
+						if (!field.FieldType.IsClass)
+						{
+							throw new ApplicationException("Only expected classes as reference types... sorry...");
+						}
+						Schedule(val);
+					}
+				}
+			}
+		}
+		#region WriteMember
+		private void WriteMember(string name,object obj,Type refType)
+		{
+			refTypeStack.Push(refType);
+			this.WriteMember(name,obj);
+			refTypeStack.Pop();
+		}
+		
+		#endregion
+		#region WriteXXXXXX functions
+		protected override void WriteArray(object val, string name, Type type) 
+		{
+			WriteObjectRef(val,name,val.GetType());
+		}
+		 
+				
+		protected override void WriteBoolean(bool val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteByte(byte val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteChar(char val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteDateTime(DateTime val, string name) 
+		{
+			WriteVal(val.ToString("s"),name,WritingRefType==val.GetType()?null:val.GetType());
+		}
+		 
+				
+		protected override void WriteDecimal(decimal val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteDouble(double val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteSingle(float val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteInt16(short val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteInt32(int val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteInt64(long val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteObjectRef(object val, string name, Type type) 
+		{
+			//give null objects a special treatment
+			if (val==null)
+			{
+				WriteNull(name);
+				return;
+			}
+			//give strings a special treatment
+			if (val.GetType()==typeof(string))
+			{
+				WriteString(val as string, name);
+				return;
+			}
+			WriteAttr(name,"ref",GetRefId(val).ToString(),"type",val.GetType().FullName,"assembly",val.GetType().Assembly.GetName().Name);
+			
+			Schedule(val);
+		}
+		 
+		protected void WriteString(string val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteSByte(sbyte val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteTimeSpan(TimeSpan val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteUInt16(ushort val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteUInt32(uint val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+
+		protected override void WriteUInt64(ulong val, string name) 
+		{
+			WriteParsableFromToString(val,name);
+		}
+		 
+				
+		protected override void WriteValueType(object val, string name, Type type) 
+		{
+			if (type==typeof(TimeSpan))
+			{
+				WriteTimeSpan((TimeSpan) val,name);
+				return;
+			}
+			if (type.IsEnum)
+			{
+				WriteParsableFromToString(val,name);
+				return;
+			}
+			XmlElement save=serializingElement;
+			
+			serializingElement=doc.CreateElement(name);
+			if (WritingRefType!=val.GetType())
+			{
+				serializingElement.SetAttribute("type",val.GetType().FullName);
+				serializingElement.SetAttribute("assembly",val.GetType().Assembly.GetName().Name);
+			}
+			save.AppendChild(serializingElement);
+			
+			WriteAndSchedule(val);
+			serializingElement=save;
+			
+		
+		}
+		
+		#endregion
+		private void WriteParsableFromToString(object val,string name)
+		{
+			WriteVal(val.ToString(),name,WritingRefType==val.GetType()?null:val.GetType());
+		}
+		private void WriteVal(string val,string name,Type type)
+		{
+			XmlElement valueNode=doc.CreateElement(name);
+			XmlText txtNode=doc.CreateTextNode(val);
+			valueNode.AppendChild(txtNode);
+			if (type!=null)
+			{
+				valueNode.SetAttribute("type",type.FullName);
+				valueNode.SetAttribute("assembly",type.Assembly.GetName().Name);
+			}
+			serializingElement.AppendChild(valueNode);
+		}	
+		private void WriteNull(string name)
+		{
+			WriteAttr(name,"null","true");
+		}
+		/// <summary>
+		/// Creates an xml element with attribs of name value pairs
+		/// </summary>
+		/// <param name="name">name of element</param>
+		/// <param name="attrNameVals">attributes of form name,value,... </param>
+		private void WriteAttr(string name,params string[] attrNameVals)
+		{
+			XmlElement elem=doc.CreateElement(name);
+			for (int i=0;i<attrNameVals.Length;i+=2)
+			{
+				string attrName=attrNameVals[i];
+				string attrValue=attrNameVals[i+1];
+				elem.SetAttribute(attrName,attrValue);
+			}
+			serializingElement.AppendChild(elem);
+		}
+		#region Deserialization
+		public override object Deserialize(Stream stream)
+		{
+			table.Clear();
+			object retVal=null;
+			doc=new XmlDocument();
+			doc.XmlResolver=null;
+			doc.Load(stream);
+			retVal=GetDeserialized("0");//root is always 0
+			foreach(Object obj in table.Values)
+			{
+				IDeserializationCallback cb=obj as IDeserializationCallback;
+				if (cb!=null)
+				{
+					cb.OnDeserialization(this);
+					//fix for hashtable bug
+					Hashtable hashtable=obj as Hashtable;
+					if (hashtable!=null && versions.ContainsKey(obj))
+					{
+						
+						FieldInfo fInfo=typeof(Hashtable).GetField("version",BindingFlags.NonPublic | BindingFlags.Instance);
+						int objVersion=(int)versions[obj];
+						fInfo.SetValue(obj,objVersion);
+					}
+				}
+			}
+			return retVal;
+		}
+		private object GetDeserialized(string refId)
+		{
+			if (table.ContainsKey(refId))
+				return table[refId];
+			foreach(XmlNode node in doc["root"].ChildNodes)
+			{
+				XmlElement elem=node as XmlElement;
+				if (elem!=null)
+					if (elem.Name=="object")
+					{
+						string iRefId=elem.GetAttribute("ref");
+						if (iRefId==refId)
+						{
+							CreateObject(elem);
+							DeserializeObject(elem);
+							return table[refId];
+						}
+					}
+
+			}
+			throw new ApplicationException("Element not found");
+		}
+		/// <summary>
+		/// gets the type of the element of the array
+		/// note this expects TYPE[] at the moment not TYPE[]...[]
+		/// </summary>
+		private Type GetArrayElementType(string assemblyName,string typeName)
+		{
+			string elementTypeName=typeName.Substring(0,typeName.Length-2);
+			return GetBoundType(assemblyName,elementTypeName);
+		}
+		private Type GetBoundType(string assemblyName,string typeName)
+		{
+			Type retVal=null;
+			if (binder!=null)
+			{
+				//the binder expects full assembly names, so we'll go hunt one out for the types
+				foreach(Assembly assem in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					if (assem.GetName().Name==assemblyName)
+						assemblyName=assem.FullName;
+				}
+				retVal=binder.BindToType(assemblyName,typeName);
+			}
+			else
+			{
+				Assembly assembly=Assembly.LoadWithPartialName(assemblyName);
+				retVal=assembly.GetType(typeName,true);
+			}
+			return retVal;
+		}	
+		/// <summary>
+		/// Creates the (possibly only partially deserialised) objects
+		/// </summary>
+		/// <param name="element"></param>
+		private void CreateObject(XmlElement element)
+		{
+			string id=element.GetAttribute("ref");
+			
+			if (element.HasAttribute("null"))
+			{
+				table[id]=null;
+				return;
+			}
+			string typeName=element.GetAttribute("type");
+			string assemblyName=element.GetAttribute("assembly");
+			string arrayBounds=element.GetAttribute("lengths");
+			
+			
+			
+			object o=null;
+			if (typeName.EndsWith("[]"))
+			{
+				Type elementType=GetArrayElementType(assemblyName,typeName); //type name doesn't include empty []s
+				Array array=CreateArray(elementType,arrayBounds);
+				o=array;
+			}
+			else
+			{
+				Type type=GetBoundType(assemblyName,typeName);
+				if (typeof(ISerializable).IsAssignableFrom(type))
+				{
+                    //create the object with its constructor
+                    ConstructorInfo ci = type.GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public,null,
+						new Type[]{typeof(SerializationInfo),typeof(StreamingContext)},null);
+					IFormatterConverter cv=new FormatterConverter();
+					SerializationInfo info=new SerializationInfo(type,cv);
+                    int hashtableVersion=0;
+                    foreach (XmlNode cnode in element.ChildNodes)
+                    {
+                        XmlElement child;
+                        if ((child = cnode as XmlElement) != null)
+                        {
+                            object value = GetValue(info, child, ElementType(child));
+                            if (type == typeof(Hashtable) && child.Name == "Version")
+                            {
+                                hashtableVersion = (int)value;//fix hashtable bug
+                            }
+                            info.AddValue(child.Name, value);
+                        }
+                    }
+                    o = ci.Invoke(new object[] { info, Context });
+                    if (type == typeof(Hashtable))
+                    {
+                        versions[o] = hashtableVersion;
+                    }
+				}
+				else
+				{
+					o=System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+				}
+				
+			}
+			table[id]=o;
+			
+		}
+		private Type ElementType(XmlElement element,Type deflt) 
+		{
+			Type retVal=ElementType(element);
+			if (retVal!=null)
+				return retVal;
+			return deflt;
+				
+		}
+		private Type ElementType(XmlElement element)
+		{
+			string type=element.GetAttribute("type");
+			if (type!=null && type!="")
+			{
+				string assembly=element.GetAttribute("assembly");
+				Type retVal=GetBoundType(assembly,type);
+				return retVal;
+			}
+			return null;
+		}
+		
+		private void PopulateArray(Array array,XmlElement element)
+		{
+			
+			int i=0;
+			foreach(XmlNode node in element.ChildNodes)
+			{
+				XmlElement child=node as XmlElement;
+				if (child!=null)
+				{
+					if (child.Name!="item")
+					{
+						throw new ApplicationException("Unexpected element in array");
+					}
+					object val=GetValue(array,child,array.GetType().GetElementType());
+					array.SetValue(val,i);
+					i++;
+				}
+				
+			}
+		}
+		private Array CreateArray(Type elementType,string lengths)
+		{
+			string[] lengthsStr=lengths.Split(',');
+			int[] lengthInts=new int[lengthsStr.Length];
+			for (int i=0;i<lengthsStr.Length;i++)
+			{
+				lengthInts[i]=int.Parse(lengthsStr[i]);
+			}
+			return Array.CreateInstance(elementType,lengthInts);
+		}	
+		private void DeserializeObject(XmlElement element)
+		{
+			string id=element.GetAttribute("ref");
+			object obj=table[id];
+			Type objType=obj.GetType();
+			if (objType.IsArray)
+			{
+				Array array=obj as Array;
+				PopulateArray(array,element);
+				return;
+			}
+			
+			if (!(obj is ISerializable))
+			{
+				foreach(XmlNode node in element.ChildNodes)
+				{
+					XmlElement memberElem=node as XmlElement;
+					if (memberElem!=null)
+					{
+						FieldInfo field=objType.GetField(memberElem.Name,BindingFlags.NonPublic|BindingFlags.Public|BindingFlags.Instance);
+						if (field==null)
+						{
+							UnknownField(obj,memberElem.Name,memberElem.InnerXml);
+						}
+						else
+						{
+							object newVal=GetValue(obj,memberElem,field.FieldType);
+							field.SetValue(obj,newVal);
+						}
+					}
+				}
+			}
+		}
+		protected virtual void UnknownField(object obj, string name,string valueString)
+		{
+		}
+		protected virtual object UnexpectedNullForValueType(object fieldOf,string name,Type expectedType)
+		{
+			return null;
+		}
+
+		protected virtual object UnexpectedType(object fieldOf,string name,Type expectedType,Type foundType)
+		{
+			return null;
+		}
+		private object GetValue(object obj,XmlElement element,Type type)
+		{
+			type=ElementType(element,type);
+			if (element.HasAttribute("null"))
+			{
+				if (type!=null && type.IsValueType)
+				{
+					return UnexpectedNullForValueType(obj,element.Name,type);
+				}
+				return null;
+			}
+			string id=element.GetAttribute("ref");
+			if (id!=null && id!="")
+			{
+				object retVal=GetDeserialized(id);
+				if (!type.IsAssignableFrom(retVal.GetType()))
+				{
+					return UnexpectedType(obj,element.Name,type,retVal.GetType());
+				}
+				return retVal;
+			}
+			if (type==typeof(string))
+			{
+				return element.FirstChild.InnerText;
+			}
+			if (type.IsEnum)
+			{
+				string name=element.FirstChild.InnerText;
+				return Enum.Parse(type,name);
+			}
+			if (type.IsPrimitive)
+			{
+				string s=element.FirstChild.InnerText;
+				MethodInfo methodInfo=type.GetMethod("Parse",BindingFlags.Public | BindingFlags.Static,null,new Type[]{typeof(string)},null);
+				return methodInfo.Invoke(null,new object[]{s});
+			}
+			if (type==typeof(string))
+			{
+				return element.FirstChild.InnerText;
+			}
+			if (type==typeof(DateTime))
+			{
+				return DateTime.ParseExact(element.FirstChild.InnerText,"s",System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat);
+			}
+			if (type==typeof(TimeSpan))
+			{
+				return TimeSpan.Parse(element.FirstChild.InnerText);
+			}
+			object retVal2=FormatterServices.GetUninitializedObject(type);
+			foreach(XmlNode node in element.ChildNodes)
+			{
+				XmlElement memberElem=node as XmlElement;
+				if (memberElem!=null)
+				{
+					FieldInfo field=type.GetField(memberElem.Name,BindingFlags.NonPublic|BindingFlags.Public|BindingFlags.Instance);
+					if (field==null)
+					{
+						UnknownField(retVal2,memberElem.Name,memberElem.InnerXml);
+					}
+					else
+					{
+						object newVal=GetValue(retVal2,memberElem,field.FieldType);
+						field.SetValue(retVal2,newVal);
+					}
+				}
+			}
+			return retVal2;
+		}
+		#endregion
+		#region Properties
+		/// <summary>
+		/// Override to specify new assemblies to load
+		/// </summary>
+		public override  SerializationBinder Binder
+		{
+			get 
+			{
+				return binder;
+			}
+			set 
+			{
+				binder=value;
+			}
+		}
+		private SerializationBinder binder=null;
+		/// <summary>
+		/// The streaming context
+		/// </summary>
+		public override StreamingContext Context
+		{
+			get 
+			{
+				return context;
+			}
+			set 
+			{
+				context=value;
+			}
+		}
+		private StreamingContext context=new StreamingContext();
+		/// <summary>
+		/// Allows user-defined surrogates to be used for serialization
+		/// </summary>
+		public override ISurrogateSelector SurrogateSelector
+		{
+			get 
+			{
+				return surrogateSelector;
+			}
+			set 
+			{
+				surrogateSelector=value;
+			}
+		}
+		private ISurrogateSelector surrogateSelector=new SurrogateSelector();
+		#endregion
+	}
+}
