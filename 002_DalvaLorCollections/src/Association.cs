@@ -1,5 +1,4 @@
 using System;
-using DalvaLor.Reflection;
 using System.Collections;
 
 namespace DalvaLor.Collections {

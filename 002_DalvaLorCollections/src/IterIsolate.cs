@@ -2,6 +2,12 @@ using System;
 using System.Collections;
 
 namespace DalvaLor.Collections {
+	/// <summary>
+	/// Iterates on a copy of the underlying collection, thus allowing the 
+	/// underlying collection to be modified (within reason - I don't know what 
+	/// happens if the underlying object gets deleted out from underneath the 
+	/// enumerator).
+	/// </summary>
 	public class IterIsolate : IEnumerable {
 		protected IEnumerable enumerable;
 

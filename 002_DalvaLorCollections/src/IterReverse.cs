@@ -1,6 +1,10 @@
 using System.Collections;
 
 namespace DalvaLor.Collections {
+	/// <summary>
+	/// A class for iterating on the given enumerable from the last item to the 
+	/// first
+	/// </summary>
 	public class IterReverse : IterIsolate, IEnumerable {
 		public IterReverse(IEnumerable enumerable) : base(enumerable) {
 		}

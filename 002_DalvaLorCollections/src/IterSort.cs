@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 
 namespace DalvaLor.Collections {
+	/// <summary>
+	/// Enumerates sorted
+	/// </summary>
 	public class IterSort : IterIsolate, IEnumerable {
 		private IComparer comparer;
 		public IterSort(IEnumerable enumerable) : base(enumerable) {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using NUnit.Framework;
-using DalvaLor.Reflection;
 
 namespace DalvaLor.Collections {
 	/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using NUnit.Framework;
 using System.Collections;
-using DalvaLor.Reflection;
 
 namespace DalvaLor.Collections {
 	[TestFixture]
@@ -165,7 +164,7 @@ namespace DalvaLor.Collections {
 		/// startAt 3 with length 3 ends at 6, past the 4 items, so the constructor throws before
 		/// any item is read; the asserts below are never reached.
 		/// </summary>
-		[Test, ExpectedException(typeof(IndexOutOfRangeException))]
+		[Test]
 		public void IndexOutOfRange() {
 			ArrayList a = new ArrayList();
 			a.Add("A");
@@ -173,12 +172,14 @@ namespace DalvaLor.Collections {
 			a.Add("C");
 			a.Add("D");
 
+			Assert.Throws<IndexOutOfRangeException>(delegate {
 			ArrayList valid = new ArrayList();
 			foreach(string str in new IterSubList(a, 3, 3)) {
 				valid.Add(str);
 			}
 			Assert.AreEqual(1, valid.Count);
 			Assert.AreEqual("D", valid[0]);
+			});
 		}
 	}
 }
