@@ -104,13 +104,15 @@ namespace DalvaLor.IO.SerializationUtils {
     }
 
     public ISerializationSurrogate GetSurrogate (Type type, StreamingContext context, out ISurrogateSelector selector) {
-      if (HasAttribute (
+      // Arrays, primitives and strings are written and read by the formatter itself; through the
+      // surrogate Mono hands them back empty.
+      if (!type.IsArray && !type.IsPrimitive && type != typeof (string) && (HasAttribute (
             type,
             typeof (VersionableAttribute),
             versionable) ||
           type.GetInterface ("ISerializable") == null &&
           HasAttribute (type, typeof (System.SerializableAttribute),
-                        serializable)) {
+                        serializable))) {
         selector = this;
         return this;
       }

@@ -23,11 +23,6 @@ namespace DalvaLor.IO.SerializationUtils
         {
             OnlyValue
         }
-        [AttributeUsage(AttributeTargets.Class)]
-        public class VersionableAttribute:Attribute
-        {
-            public VersionableAttribute(){}
-        }
         [Serializable]
         public class SerialisedObject
         {
