@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms; 
-using DalvaLor.GUI.ControlUtils.RecurseControls;
-using DalvaLor.GUI.ControlUtils;
 using DalvaLor.GUI.LayoutManager;
 using DalvaLor.Collections;
 using DalvaLor.IO.SerializationUtils;

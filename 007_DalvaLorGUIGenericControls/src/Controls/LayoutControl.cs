@@ -10,7 +10,7 @@ namespace DalvaLor.GUI.GenericControls.Controls
 	/// Base for containers that place named children one after another. Subclasses set position
 	/// through SetLayoutProperties.
 	/// </summary>
-	public abstract class LayoutControl : System.Windows.Forms.UserControl
+	public abstract class LayoutControl : System.Windows.Forms.UserControl, DalvaLor.GUI.LayoutManager.ILayout
 	{
 		private int space = 4;
 		public int Space {

@@ -21,6 +21,11 @@ namespace DalvaLor.GUI.GenericControls.Controls
 			InitializeComponent();
 		}
 
+		public VerticalLayout(bool lastExpandable) : this()
+		{
+			LastExpandable = lastExpandable;
+		}
+
 		
 		/// <summary> 
 		/// Clean up any resources being used.
