@@ -4,7 +4,6 @@ using System.Collections;
 using System.Reflection;
 using System.ComponentModel;
 using System.Windows.Forms;
-using DalvaLor.GUI.FontControls.DataTypes;
 using DalvaLor.GUI.GenericControls;
 
 namespace DalvaLor.GUI.RadControls

@@ -182,7 +182,10 @@ namespace DalvaLor.GUI.FontControls
 				return fontDialog.ShowDialog() == DialogResult.OK ? fontDialog.Font : null;
 			}
 			BigFontDialog dialog = new BigFontDialog();
-			dialog.SelectedFont = font;
+			if (font != null)
+			{
+				dialog.SelectedFont = font;
+			}
 			return dialog.ShowDialog() == DialogResult.OK ? dialog.SelectedFont : null;
 		}
 
