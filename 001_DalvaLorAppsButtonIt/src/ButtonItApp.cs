@@ -15,7 +15,6 @@ using DalvaLor.GUI;
 using DalvaLor.Apps.ButtonIt.StyleProperties;
 using DalvaLor.IO.IOUtils;
 using DalvaLor.Collections;
-using DalvaLor.GUI.RadControls.PersistentLayout;
 using DalvaLor.Apps.ButtonIt.Dialogs;
 using DalvaLor.GUI.GenericControls.Dialogs;
 using DalvaLor.GUI.ScreenCapture;

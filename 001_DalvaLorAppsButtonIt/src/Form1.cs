@@ -14,11 +14,8 @@ using DalvaLor.GUI.GenericControls;
 using DalvaLor.GUI.GenericControls.ComponenetModel;
 using DalvaLor.Misc.Utilities;
 using DalvaLor.IO.IOUtils;
-using DalvaLor.Collections.IO;
 using DalvaLor.Drawing.ImageUtils;
 using DalvaLor.Frameworks.ApplicationLib;
-using DalvaLor.Apps.ButtonIt.Styles.Effects;
-using DalvaLor.Apps.ButtonIt.Styles.Content;
 using DalvaLor.Apps.ButtonIt.Commands;
 using DalvaLor.GUI.ScreenCapture;
 using DalvaLor.Apps.ButtonIt.StyleProperties;
@@ -1090,7 +1087,7 @@ namespace DalvaLor.Apps.ButtonIt
 			loi.Clear();
 			foreach (ButtonSpec bs in group.Buttons)
 			{
-				Bitmap content = AllSettings.Instance.GetContentBitmap(GuiState.Normal,bs,style);
+				Bitmap content = AllSettings.Instance.GetContentBitmap(GuiState.Unselected,bs,style);
 				Bitmap bm= bs.GenerateImage(style,group.ButtonContext,content);
 				loi.AddItem(bs.VariationFileName(variationName), bm, bs);
 			}
@@ -1120,7 +1117,7 @@ namespace DalvaLor.Apps.ButtonIt
 			{
 				foreach (GuiState gs in Enum.GetValues(typeof(GuiState)))
 				{
-					if (gs == GuiState.Default) continue;
+					if (gs == GuiState.Undefined) continue;
 					Bitmap layoutBitmap = new Bitmap(layoutControl.Width,layoutControl.Height);
 					Graphics g = Graphics.FromImage(layoutBitmap);
 					layoutControl.PaintGraphics(g,true,gs);
@@ -1183,14 +1180,14 @@ namespace DalvaLor.Apps.ButtonIt
 			}
 			IImageSaver saver = null;
 			bool save = true;
-			if (AllSettings.Instance.Codec.FormatDescription == "GIF" && AllSettings.Instance.Bpp == Bpp.Bpp8)
+			if (AllSettings.Instance.Codec.FormatDescription == "GIF" && AllSettings.Instance.Bpp == Bpp.Eight)
 				saver = new OctQuantImageSaver(ImageFormat.Gif);
-			else if (AllSettings.Instance.Codec.FormatDescription == "PNG" && AllSettings.Instance.Bpp == Bpp.Bpp8)
+			else if (AllSettings.Instance.Codec.FormatDescription == "PNG" && AllSettings.Instance.Bpp == Bpp.Eight)
 				saver = new OctQuantImageSaver(ImageFormat.Png);
 			else 
 			{
 				saver = new SimpleImageSaver(AllSettings.Instance.Codec); 
-				if (AllSettings.Instance.Bpp == Bpp.Bpp8)
+				if (AllSettings.Instance.Bpp == Bpp.Eight)
 					save = ConfirmDialog.Show("Only GIF && PNG images can currently be saved as 8 bit; do you wish to save as 24 bit?","save24Bit");
 			}
 			//warn about transparency support
@@ -1198,7 +1195,7 @@ namespace DalvaLor.Apps.ButtonIt
 			{
 				if (bg.BackgroundColour.A != 255)
 				{
-					if (AllSettings.Instance.Codec.FormatDescription != "PNG" || AllSettings.Instance.Bpp != Bpp.Bpp8)
+					if (AllSettings.Instance.Codec.FormatDescription != "PNG" || AllSettings.Instance.Bpp != Bpp.Eight)
 					{
 						save = ConfirmDialog.Show("Note that Internet Explorer only supports transparency for PNG images at 8 bit; do you wish to continue?","transparencyConcerns");
 						break;

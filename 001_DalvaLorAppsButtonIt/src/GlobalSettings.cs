@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using DalvaLor.GUI.RadControls;
-using DalvaLor.GUI.RadControls.PropertyLayout;
+using static DalvaLor.GUI.RadControls.PropertyLayout;
 using System.Xml.Serialization;
 using DalvaLor.GUI.FontControls;
 using DalvaLor.IO.SerializationUtils;

@@ -7,6 +7,7 @@ using DalvaLor.Apps.ButtonIt.Styles;
 using DalvaLor.Collections;
 using DalvaLor.Frameworks.ApplicationLib;
 using DalvaLor.Misc.Utilities;
+using ButtonState = DalvaLor.Apps.ButtonIt.ProjectClasses.ButtonState;
 
 namespace DalvaLor.Apps.ButtonIt.Commands
 {

@@ -384,9 +384,9 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 		public void RefreshCombos()
 		{
 			RefreshCombo(this.selectedComboBox, GuiState.Selected);
-			RefreshCombo(this.unselectedComboBox, GuiState.NotSelected);
+			RefreshCombo(this.unselectedComboBox, GuiState.Unselected);
 			RefreshCombo(this.selectedMouseOverComboBox, GuiState.SelectedMouseOver);
-			RefreshCombo(this.unselectedMouseOverComboBox, GuiState.NotSelectedMouseOver);
+			RefreshCombo(this.unselectedMouseOverComboBox, GuiState.UnselectedMouseOver);
 		}
 
 		public void RefreshCombo(ComboBox combo, GuiState guiState)
@@ -464,7 +464,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 		{
 			if (!inRefresh)
 			{
-				SetState(GuiState.NotSelected, this.unselectedComboBox.SelectedItem as ButtonState);
+				SetState(GuiState.Unselected, this.unselectedComboBox.SelectedItem as ButtonState);
 			}
 		}
 
@@ -480,7 +480,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 		{
 			if (!inRefresh)
 			{
-				SetState(GuiState.NotSelectedMouseOver, this.unselectedMouseOverComboBox.SelectedItem as ButtonState);
+				SetState(GuiState.UnselectedMouseOver, this.unselectedMouseOverComboBox.SelectedItem as ButtonState);
 			}
 		}
 

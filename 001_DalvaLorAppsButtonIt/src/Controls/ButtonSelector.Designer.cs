@@ -147,7 +147,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 			// write the whole group in
 			foreach (DalvaLor.Apps.ButtonIt.ProjectClasses.ButtonSpec buttonSpec in group.Buttons)
 			{
-				Bitmap content		= DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.GetContentBitmap(GuiState.Enabled, buttonSpec, DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.Style);
+				Bitmap content		= DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.GetContentBitmap(GuiState.Unselected, buttonSpec, DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.Style);
 				Bitmap bitmap		= buttonSpec.GenerateImage(DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.Style, group.ButtonContext, content);
 				Panel panel = new Panel();
 				

@@ -8,7 +8,6 @@ using DalvaLor.GUI.GenericControls.Dialogs;
 using DalvaLor.GUI.GenericControls.Controls;
 using DalvaLor.Misc.Utilities;
 using DalvaLor.Apps.ButtonIt.ProjectClasses;
-using DalvaLor.Apps.ButtonIt.DialogPanels;
 using DalvaLor.Apps.ButtonIt.Styles;
 using DalvaLor.Apps.ButtonIt.Commands;
 using DalvaLor.Frameworks.ApplicationLib;
@@ -138,7 +137,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 
 		public Rectangle NormalRectangle(ButtonInstance inst)
 		{
-			IStyle style	= bindingProvider.GetStyle(GuiState.Enabled, inst);
+			IStyle style	= bindingProvider.GetStyle(GuiState.Unselected, inst);
 			Rectangle rect	= inst.GetRectangle(style, inst.Group.ButtonContext);
 			return rect;
 		}
@@ -453,7 +452,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 
 		private void LayoutControl_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			this.PaintGraphics(e.Graphics, false, GuiState.Normal);
+			this.PaintGraphics(e.Graphics, false, GuiState.Unselected);
 		}
 
 		public void PaintGraphics(Graphics g, bool noSelections, GuiState guiState)

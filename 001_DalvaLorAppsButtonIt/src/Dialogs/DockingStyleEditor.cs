@@ -423,7 +423,7 @@ namespace DalvaLor.Apps.ButtonIt.Dialogs
 
 			ButtonGroup.Transient.ResetContext(style);
 
-			Bitmap whole = AllSettings.Instance.GetContentBitmap(GuiState.Normal, ButtonGroup.TransientSpec, style);
+			Bitmap whole = AllSettings.Instance.GetContentBitmap(GuiState.Unselected, ButtonGroup.TransientSpec, style);
 			Bitmap overlay = ButtonGroup.TransientSpec.GenerateImage(style, ButtonGroup.Transient.ButtonContext, whole);
 			Bitmap pasteback = ColourUtils.ColourBitmap(Color.LightGray, overlay.Width, overlay.Height);
 			ImageProcess.OverlayOnto(pasteback, overlay);

@@ -1,4 +1,4 @@
-using DalvaLor.GUI.GenericControls.Controls.Presets;
+using static DalvaLor.GUI.GenericControls.Controls.Presets;
 using DalvaLor.Apps.ButtonIt.ProjectClasses;
 using System.Windows.Forms;
 using DalvaLor.Apps.ButtonIt.Commands;
@@ -6,7 +6,6 @@ using DalvaLor.Frameworks.ApplicationLib;
 using DalvaLor.Apps.ButtonIt.Styles;
 using DalvaLor.GUI.GenericControls.Controls;
 using DalvaLor.Misc.Utilities;
-using DalvaLor.Apps.ButtonIt.Buttons;
 
 namespace DalvaLor.Apps.ButtonIt.PresetsClasses
 {

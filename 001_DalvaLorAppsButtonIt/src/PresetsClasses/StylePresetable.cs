@@ -1,5 +1,5 @@
 using System.Drawing;
-using DalvaLor.GUI.GenericControls.Controls.Presets;
+using static DalvaLor.GUI.GenericControls.Controls.Presets;
 using DalvaLor.Apps.ButtonIt.ProjectClasses;
 using DalvaLor.Apps.ButtonIt.Commands;
 using DalvaLor.Apps.ButtonIt.Styles;

@@ -1,4 +1,4 @@
-using DalvaLor.GUI.GenericControls.Controls.Presets;
+using static DalvaLor.GUI.GenericControls.Controls.Presets;
 using DalvaLor.Apps.ButtonIt.ProjectClasses;
 using DalvaLor.Apps.ButtonIt.Commands;
 

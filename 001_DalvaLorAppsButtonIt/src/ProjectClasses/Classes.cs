@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 using System.Collections;
 using DalvaLor.GUI.GenericControls;
 using DalvaLor.GUI.RadControls;
-using DalvaLor.GUI.RadControls.PropertyLayout;
+using static DalvaLor.GUI.RadControls.PropertyLayout;
 using System.ComponentModel;
 using DalvaLor.Apps.ButtonIt;
 using System.Drawing.Text;
@@ -18,7 +18,7 @@ using DalvaLor.Apps.ButtonIt.ProjectClasses;
 using DalvaLor.Frameworks.ApplicationLib;
 using DalvaLor.Apps.ButtonIt.Styles;
 using DalvaLor.Apps.ButtonIt.StyleProperties;
-using DalvaLor.Apps.ButtonIt.Controls.LayoutControl;
+using static DalvaLor.Apps.ButtonIt.Controls.LayoutControl;
 using DalvaLor.Apps.ButtonIt.Commands;
 using DisplayNameAttribute = DalvaLor.GUI.GenericControls.DisplayNameAttribute;
 
@@ -68,9 +68,9 @@ namespace DalvaLor.Apps.ButtonIt.ProjectClasses
     public AllSettings()
     {
       buttonGroups.Add(new ButtonGroup("Default"));
-      AddState(new ButtonState("Unselected"), GuiState.Normal);
+      AddState(new ButtonState("Unselected"), GuiState.Unselected);
       AddState(new ButtonState("Selected"), GuiState.Selected);
-      AddState(new ButtonState("UnselectedMouseOver"), GuiState.MouseOver);
+      AddState(new ButtonState("UnselectedMouseOver"), GuiState.UnselectedMouseOver);
       AddState(new ButtonState("SelectedMouseOver"), GuiState.SelectedMouseOver);
     }
     #endregion
@@ -338,9 +338,9 @@ namespace DalvaLor.Apps.ButtonIt.ProjectClasses
     public void AddState(ButtonState state, GuiState gs)
     {
       buttonStates.Add(state);
-      // Disabled is never mapped, so GetState(GuiState.Disabled) stays null unless SetState maps
+      // Undefined is never mapped, so GetState(GuiState.Undefined) stays null unless SetState maps
       // it; the state is still listed in buttonStates.
-      if (gs != GuiState.Disabled)
+      if (gs != GuiState.Undefined)
         SetState(gs, state);
     }
 
@@ -682,12 +682,12 @@ namespace DalvaLor.Apps.ButtonIt.ProjectClasses
     public Rectangle GetRectangle(IStyle style, ButtonContext context)
     {      
       // The size always comes from the Normal-state image.
-      return new Rectangle(where, GetImage(style, context, GetContentBitmap(GuiState.Normal)).Size);
+      return new Rectangle(where, GetImage(style, context, GetContentBitmap(GuiState.Unselected)).Size);
     }
 
     public Bitmap GetContentBitmap(GuiState bt)
     {
-      return AllSettings.Instance.GetContentBitmap(GuiState.Normal, this, null);
+      return AllSettings.Instance.GetContentBitmap(GuiState.Unselected, this, null);
     }
 
     public string BaseFileName

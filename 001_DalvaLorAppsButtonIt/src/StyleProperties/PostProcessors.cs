@@ -47,7 +47,7 @@ namespace DalvaLor.Apps.ButtonIt.StyleProperties
     [Serializable]
     [Versionable]
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    [PostDeserialiseMethod("PostDeserialise")]
+    [PostDeserialise("PostDeserialise")]
     public class EmbossPostProcessor : StandardPostProcessor
     {
         Color embossColour = Color.Black;
@@ -131,7 +131,7 @@ namespace DalvaLor.Apps.ButtonIt.StyleProperties
     [Serializable]
     [Versionable]
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    [PostDeserialiseMethod("PostDeserialise")]
+    [PostDeserialise("PostDeserialise")]
     public class NoColEmbossPostProcessor : StandardPostProcessor
     {
         float azimuth = (float)(Math.PI / 6);

@@ -12,7 +12,7 @@ using DalvaLor.Apps.ButtonIt.Dialogs;
 using DalvaLor.IO.SerializationUtils;
 using DalvaLor.GUI.GenericControls;
 using DalvaLor.GUI.RadControls;
-using DalvaLor.GUI.RadControls.PropertyLayout;
+using static DalvaLor.GUI.RadControls.PropertyLayout;
 using DalvaLor.Misc.Utilities;
 using DalvaLor.Drawing.ImageUtils;
 
@@ -143,10 +143,10 @@ namespace DalvaLor.Apps.ButtonIt.Styles
 			{
 				double s1 = inverted ? -1 : 1;
 				double s3 = 1.0;
-				// Angular rises from 0 at the outer ring toward 1, e.g. with width 7 and 0.4, ring
+				// NormalCurve rises from 0 at the outer ring toward 1, e.g. with width 7 and 0.4, ring
 				// 3 changes by about 0.171. ReverseCurve falls from 1 to 1/width, and other edge
 				// types use full strength throughout.
-				if (edgeType == EdgeType.Angular)
+				if (edgeType == EdgeType.NormalCurve)
 					s3 = (double)i / (double)bevelWidth;
 				else if (edgeType == EdgeType.ReverseCurve)
 					s3 = (double)(this.bevelWidth - i) / (double)this.bevelWidth;

@@ -16,7 +16,7 @@ using DalvaLor.IO.SerializationUtils;
 using DalvaLor.GUI.GenericControls;
 using DalvaLor.GUI.GenericControls.Dialogs;
 using DalvaLor.GUI.RadControls;
-using DalvaLor.GUI.RadControls.PropertyLayout;
+using static DalvaLor.GUI.RadControls.PropertyLayout;
 using DalvaLor.Misc.Utilities;
 using DalvaLor.Drawing.ImageUtils;
 
@@ -71,7 +71,7 @@ namespace DalvaLor.Apps.ButtonIt.Styles
 			ButtonGroup.Transient.ResetContext(this);
 			ButtonGroup.Transient.BackgroundColour = bg;
 			
-			Bitmap srcImage = AllSettings.Instance.GetContentBitmap(GuiState.Normal, ButtonGroup.TransientSpec, this);
+			Bitmap srcImage = AllSettings.Instance.GetContentBitmap(GuiState.Unselected, ButtonGroup.TransientSpec, this);
 			
 			Bitmap image = ButtonGroup.TransientSpec.GenerateImage(this, ButtonGroup.Transient.ButtonContext, srcImage);
 			

@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 using DalvaLor.IO.SerializationUtils;
 using DalvaLor.GUI.GenericControls;
 using DalvaLor.GUI.RadControls;
-using DalvaLor.GUI.RadControls.PropertyLayout;
+using static DalvaLor.GUI.RadControls.PropertyLayout;
 using DalvaLor.Misc.Utilities;
 using DalvaLor.Apps.ButtonIt.Dialogs;
 using DalvaLor.Apps.ButtonIt.StyleProperties;
@@ -129,5 +129,15 @@ namespace DalvaLor.Apps.ButtonIt.Styles
 		}
 		
 		public abstract Size GetAdditionalSize();
+
+		/// <summary>
+		/// The content sits in the middle of the shape.
+		/// </summary>
+		public override Point ContentPlacement(Bitmap basicImage, Bitmap content)
+		{
+			if (content == null)
+				return new Point(0, 0);
+			return new Point((basicImage.Width - content.Width)/2, (basicImage.Height - content.Height)/2);
+		}
 	}
 }
