@@ -1151,8 +1151,8 @@ namespace DalvaLor.Apps.ButtonIt
 			
 			if (AllSettings.Instance.Background != null)
 			{
-				string filePath = directory+"\\bg"+AllSettings.Instance.ImageExtension;
-				filesToBitmaps[filePath] = AllSettings.Instance.Background;
+				string filePath = Path.Combine(directory, "bg"+AllSettings.Instance.ImageExtension);
+				filesToBitmaps[filePath] = new Bitmap(AllSettings.Instance.Background.Image);
 			}
 
 
@@ -1534,10 +1534,10 @@ namespace DalvaLor.Apps.ButtonIt
 			{
 				if (Directory.Exists("TempPreview")) Directory.Delete("TempPreview",true);
 				
-				Directory.CreateDirectory("TempPreview\\Images");
+				Directory.CreateDirectory(Path.Combine("TempPreview", "Images"));
 				HTMLWriter writer = new HTMLWriter(layoutControl);
 				writer.SaveHtml(this, "TempPreview", AllSettings.Instance.HtmlExportType == HtmlExportType.Layers);
-				Process.Start("TempPreview\\" + AllSettings.Instance.ButtonInstances[0].RelativeUrl);
+				Process.Start(Path.Combine("TempPreview", AllSettings.Instance.ButtonInstances[0].RelativeUrl));
 			}
 			catch (Exception exc)
 			{

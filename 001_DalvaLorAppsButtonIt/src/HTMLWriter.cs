@@ -257,7 +257,7 @@ namespace DalvaLor.Apps.ButtonIt
         /// <param name="directory">The directory to save the HTML to</param>
         public void SaveHtml(Form1 form1, string directory, bool useLayers)
         {
-            string imageDir = directory + @"\Images";
+            string imageDir = Path.Combine(directory, "Images");
             Directory.CreateDirectory(imageDir);
             form1.SaveImages(imageDir, true);
 
@@ -268,7 +268,7 @@ namespace DalvaLor.Apps.ButtonIt
             // names match the saved images.
             string jc = FileUtils.GetEmbeddedTextResource("SM.js");
 
-            Stream jcFilePath = new FileStream(directory + @"\SM.js", FileMode.Create);
+            Stream jcFilePath = new FileStream(Path.Combine(directory, "SM.js"), FileMode.Create);
             StreamWriter jcWriter = new StreamWriter(jcFilePath);
             jcWriter.WriteLine(jc.Replace("{extension}", AllSettings.Instance.ImageExtension));
             jcWriter.Flush();
@@ -278,7 +278,7 @@ namespace DalvaLor.Apps.ButtonIt
             // title and head script differ per page.
             foreach(ButtonInstance bi in AllSettings.Instance.ButtonInstances)
             {
-                string filePath = directory + @"\" + bi.RelativeUrl;
+                string filePath = Path.Combine(directory, bi.RelativeUrl);
                 Stream theFileStream = new FileStream(filePath, FileMode.Create);
                 StreamWriter writer = new StreamWriter(theFileStream);
 

@@ -77,7 +77,7 @@ namespace DalvaLor.Apps.ButtonIt
                 {
                     // With no current texture, browsing starts in an Images folder under the
                     // working directory, not the executable's folder.
-                    startLocation = Directory.GetCurrentDirectory() + "\\Images";
+                    startLocation = Path.Combine(Directory.GetCurrentDirectory(), "Images");
                 }
 
                 string selection = BrowseForImageDialog.ShowDialog(startLocation);

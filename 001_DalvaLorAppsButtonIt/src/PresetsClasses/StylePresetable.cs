@@ -6,7 +6,7 @@ using DalvaLor.Apps.ButtonIt.Styles;
 
 namespace DalvaLor.Apps.ButtonIt.PresetsClasses
 {
-    public class StylePresetable : IPresetable
+    public class StylePresetable : IPresetable, IGraphicPresetable
     {
 
         Form1 owner;

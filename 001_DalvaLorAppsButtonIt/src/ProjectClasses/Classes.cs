@@ -712,7 +712,7 @@ namespace DalvaLor.Apps.ButtonIt.ProjectClasses
 
     public string CompleteFileName(string directory, AllSettings settings, string variationName)
     {
-      return directory + "\\" + FileLeafName(settings, variationName);
+      return System.IO.Path.Combine(directory, FileLeafName(settings, variationName));
     }
 
     public void PopulateIncluderWithVariations(AllSettings settings, GUI.GenericControls.Controls.Includer includer)
@@ -984,7 +984,7 @@ namespace DalvaLor.Apps.ButtonIt.ProjectClasses
 
     public string CompleteFileName(string directory, AllSettings settings, string variationName)
     {
-      return directory + "\\" + FileLeafName(settings, variationName);
+      return System.IO.Path.Combine(directory, FileLeafName(settings, variationName));
     }
     #endregion
   }

@@ -180,7 +180,7 @@ namespace DalvaLor.GUI.GenericControls.Controls
 				presetable = value;
 				if(value != null)
 				{
-					string tid = FileUtils.MakeFileSystemCompatible(presetable.GetPresetTypeId(), true) + "\\";
+					string tid = FileUtils.MakeFileSystemCompatible(presetable.GetPresetTypeId(), true) + Path.DirectorySeparatorChar;
 					presetStore = new HashtablePresetStore(presetable, tid);
 					Directory.CreateDirectory(tid);
 					CreateWatcher(tid);
