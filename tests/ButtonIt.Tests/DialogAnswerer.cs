@@ -1,42 +1,49 @@
 using System;
+using System.Collections;
 using System.Windows.Forms;
 
 namespace ButtonIt.Tests {
 	/// <summary>
-	/// Test helper: presses a button of the next modal window that shows one with the given text.
+	/// Test helper: presses, in turn, a button with each given text in the modal windows that
+	/// open next.
 	/// </summary>
 	public class DialogAnswerer {
-		private Timer timer = new Timer();
-		private string buttonText;
+		private static Queue answers = new Queue();
+		private static Timer timer;
 
-		private DialogAnswerer(string buttonText) {
-			this.buttonText = buttonText;
-			timer.Interval = 100;
-			timer.Tick += new EventHandler(timer_Tick);
+		public static void Answer(params string[] buttonTexts) {
+			foreach (string text in buttonTexts) {
+				answers.Enqueue(text);
+			}
+			if (timer == null) {
+				timer = new Timer();
+				timer.Interval = 100;
+				timer.Tick += new EventHandler(timer_Tick);
+			}
 			timer.Start();
 		}
 
-		public static void Answer(string buttonText) {
-			new DialogAnswerer(buttonText);
-		}
-
-		private void timer_Tick(object sender, EventArgs e) {
+		private static void timer_Tick(object sender, EventArgs e) {
+			if (answers.Count == 0) {
+				timer.Stop();
+				return;
+			}
 			foreach (Form form in Application.OpenForms) {
-				Control button = Find(form);
+				Control button = Find(form, (string) answers.Peek());
 				if (button != null && form.Modal) {
-					timer.Stop();
+					answers.Dequeue();
 					((IButtonControl) button).PerformClick();
 					return;
 				}
 			}
 		}
 
-		private Control Find(Control parent) {
+		private static Control Find(Control parent, string text) {
 			foreach (Control c in parent.Controls) {
-				if (c is IButtonControl && c.Text.Replace("&", "") == buttonText) {
+				if (c is IButtonControl && c.Visible && c.Text.Replace("&", "") == text) {
 					return c;
 				}
-				Control found = Find(c);
+				Control found = Find(c, text);
 				if (found != null) {
 					return found;
 				}
