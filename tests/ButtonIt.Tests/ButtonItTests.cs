@@ -115,6 +115,23 @@ namespace ButtonIt.Tests {
 		}
 
 		[Test]
+		public void SavedProjectOpensAgainWithItsButtons() {
+			TheProgram.AddButton("Links");
+			TheProgram.Form.LayoutControl.AddInstance(AllSettings.Instance.GetButtonGroup("Default").Buttons[0] as ButtonSpec, new Point(5, 60));
+			string file = Path.Combine(TheProgram.WorkDir, "saved.btn");
+			int buttons = AllSettings.Instance.GetButtonGroup("Default").Buttons.Count;
+			int instances = AllSettings.Instance.ButtonInstances.Count;
+
+			Serialize.Save(AllSettings.Instance, file);
+			AllSettings loaded = (AllSettings) Serialize.Load(file);
+
+			Assert.AreEqual(buttons, loaded.GetButtonGroup("Default").Buttons.Count);
+			Assert.AreEqual(instances, loaded.ButtonInstances.Count);
+			Assert.AreEqual("Links", ((ButtonSpec) loaded.GetButtonGroup("Default").Buttons[buttons - 1]).Text);
+			Assert.AreEqual(AllSettings.Instance.Style.GetType(), loaded.Style.GetType());
+		}
+
+		[Test]
 		public void MainPanelChangeIsOneUndoableCommand() {
 			Form1 form = TheProgram.Form;
 			PropertyLayout panel = (PropertyLayout) TheProgram.Find(form, "propertyLayout");
