@@ -126,6 +126,18 @@ namespace DalvaLor.Drawing.ImageUtils
 			int[] pixels = Pixels.PixData(image);
 			int[] environment = (scene.Environment == null) ? null : Pixels.PixData(scene.Environment);
 			Function2D bump = scene.Bump;
+			// Each light's direction and colour, worked out once for the whole image.
+			double[,] directions = new double[lights.Length, 3];
+			double[,] lightColours = new double[lights.Length, 3];
+			for (int l = 0; l < lights.Length; l++)
+			{
+				directions[l, 0] = Math.Cos(lights[l].Azimuth) * Math.Cos(lights[l].Elevation);
+				directions[l, 1] = Math.Sin(lights[l].Azimuth) * Math.Cos(lights[l].Elevation);
+				directions[l, 2] = Math.Sin(lights[l].Elevation);
+				lightColours[l, 0] = lights[l].Colour.R / 255.0;
+				lightColours[l, 1] = lights[l].Colour.G / 255.0;
+				lightColours[l, 2] = lights[l].Colour.B / 255.0;
+			}
 			for (int y = 0; y < h; y++)
 			{
 				for (int x = 0; x < w; x++)
@@ -146,23 +158,19 @@ namespace DalvaLor.Drawing.ImageUtils
 
 					double[] colour = new double[] { ((p >> 16) & 0xFF) / 255.0, ((p >> 8) & 0xFF) / 255.0, (p & 0xFF) / 255.0 };
 					double[] result = new double[] { ambient * colour[0], ambient * colour[1], ambient * colour[2] };
-					foreach (Light light in lights)
+					for (int l = 0; l < lights.Length; l++)
 					{
-						double lx = Math.Cos(light.Azimuth) * Math.Cos(light.Elevation);
-						double ly = Math.Sin(light.Azimuth) * Math.Cos(light.Elevation);
-						double lz = Math.Sin(light.Elevation);
-						double nDotL = nx * lx + ny * ly + nz * lz;
+						double nDotL = nx * directions[l, 0] + ny * directions[l, 1] + nz * directions[l, 2];
 						if (nDotL <= 0)
 						{
 							continue;
 						}
 						// The light reflected about the normal, against a viewer straight above.
-						double rz = 2 * nDotL * nz - lz;
+						double rz = 2 * nDotL * nz - directions[l, 2];
 						double spec = specular * Math.Pow(Math.Max(0, rz), highlight);
-						double[] lightColour = new double[] { light.Colour.R / 255.0, light.Colour.G / 255.0, light.Colour.B / 255.0 };
 						for (int c = 0; c < 3; c++)
 						{
-							result[c] += light.Intensity * lightColour[c] * (diffuse * nDotL * colour[c] + spec);
+							result[c] += lights[l].Intensity * lightColours[l, c] * (diffuse * nDotL * colour[c] + spec);
 						}
 					}
 					if (environment != null)
