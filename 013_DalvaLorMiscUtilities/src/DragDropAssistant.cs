@@ -230,14 +230,7 @@ namespace DalvaLor.Misc.Utilities
 				return;
 			}
 			moved = true;
-			foreach (object o in selected)
-			{
-				if (model.AllowMove(o))
-				{
-					Point orig = (Point) origPositions[o];
-					model.SetPosition(o, orig + delta, orig);
-				}
-			}
+			MoveSelection(delta);
 			host.Invalidate();
 		}
 
@@ -257,6 +250,16 @@ namespace DalvaLor.Misc.Utilities
 			}
 			Size delta = new Size(e.X - dragStart.X, e.Y - dragStart.Y);
 			model.BeginAtomicAction(MoveString);
+			MoveSelection(delta);
+			model.EndAtomicAction();
+			host.Invalidate();
+		}
+
+		/// <summary>
+		/// Puts each movable selected object at its position when the drag began, plus delta.
+		/// </summary>
+		private void MoveSelection(Size delta)
+		{
 			foreach (object o in selected)
 			{
 				if (model.AllowMove(o))
@@ -265,8 +268,6 @@ namespace DalvaLor.Misc.Utilities
 					model.SetPosition(o, orig + delta, orig);
 				}
 			}
-			model.EndAtomicAction();
-			host.Invalidate();
 		}
 
 		private void host_KeyDown(object sender, KeyEventArgs e)
