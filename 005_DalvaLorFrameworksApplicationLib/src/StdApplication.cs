@@ -392,14 +392,24 @@ namespace DalvaLor.Frameworks.ApplicationLib
                 NoteFileUsed(fileName);
 				ReloadRecentFiles();
 				StdSettings.Load(fileName);
+				StartFreshHistory();
 				HandleNewSettings();
-				// The history belongs to the previous file. Clearing it makes NextUndo null, so it
-				// matches savedCommand only when savedCommand is null too.
-				undoStack.Clear();
                 
                 OnFileOpened(EventArgs.Empty);
 			}
 		}	
+		// The history belongs to the previous document. The new one starts with none and counts
+		// as saved; the menus are missing while the constructor opens the command-line file.
+		private void StartFreshHistory()
+		{
+			undoStack.Clear();
+			savedCommand = null;
+			if (undoMenuItem == null) return;
+			undoMenuItem.Enabled = false;
+			redoMenuItem.Enabled = false;
+			SetUndoRedoText();
+		}
+
 		private OpenFileDialog MakeOpenDialog(string directory)
 		{
 			OpenFileDialog d = new OpenFileDialog();
@@ -440,6 +450,8 @@ namespace DalvaLor.Frameworks.ApplicationLib
 			if (CheckUnsavedChanges()) 
 			{
 				StdSettings.Clear();
+				fileName = null;
+				StartFreshHistory();
                 HandleNewSettings();
 			}
 		}
