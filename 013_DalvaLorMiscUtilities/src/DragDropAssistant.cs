@@ -133,6 +133,17 @@ namespace DalvaLor.Misc.Utilities
 			{
 				primarySelected = (selected.Count > 0) ? selected[selected.Count - 1] : null;
 			}
+			if (model.AllowResizeControl && host.Parent != null)
+			{
+				// The host holds every object and, if the model asks, covers its parent.
+				Size size = model.MinControlSizeIsParentSize ? host.Parent.ClientSize : Size.Empty;
+				foreach (object obj in current)
+				{
+					Rectangle rect = model.GetRectangle(obj);
+					size = new Size(Math.Max(size.Width, rect.Right), Math.Max(size.Height, rect.Bottom));
+				}
+				host.Size = size;
+			}
 			host.Invalidate();
 		}
 

@@ -65,7 +65,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
             // orientationGroupBox
             // 
             this.orientationGroupBox.Anchor = ((System.Windows.Forms.AnchorStyles) (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-                | System.Windows.Forms.AnchorStyles.Right)));
+                | System.Windows.Forms.AnchorStyles.Left)));
             this.orientationGroupBox.Controls.AddRange(new System.Windows.Forms.Control[] {
                                                                                               this.orientationButton});
             this.orientationGroupBox.Name = "orientationGroupBox";

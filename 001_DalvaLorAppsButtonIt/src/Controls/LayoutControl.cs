@@ -557,6 +557,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 		{
 			AddButtonInstanceCommand cmd = new AddButtonInstanceCommand(bs, where);
 			Form1.Instance.App.ExecuteCommand(cmd);
+			dragDropAssistant.ModelChanged();
 			// Takes the last entry of AllSettings.Instance.ButtonInstances as the new button, so
 			// this relies on AddButtonInstanceCommand appending the instance to the end of that
 			// list.
