@@ -41,6 +41,9 @@ namespace DalvaLor.GUI.GenericControls.Controls
 				if (!imagesSupplied && embeddedKey == null) {
 					SetEmbeddedKey (value, System.Reflection.Assembly.GetCallingAssembly());
 				}
+				if (normalImage == null && autoSize) {
+					AutoSizeNow();
+				}
 			}
 			get {
 				return base.Text;
