@@ -87,6 +87,7 @@ namespace DalvaLor.GUI.GenericControls.Controls
 			public void DeletePreset(string name)
 			{
 				presetsHash.Remove(name);
+				serialisedHash.Remove(name);
 				File.Delete(dirName + FileUtils.MakeFileSystemCompatible(name + "." + presetable.GetPresetTypeId(), true));
 			}
 			public void LoadPresetList()
@@ -432,7 +433,7 @@ namespace DalvaLor.GUI.GenericControls.Controls
 				return;
 			object obj = PresetNamed((string)loadComboBox.Items[e.Index]);
 			Image image = renderer.GetImage(obj);
-			e.Graphics.DrawImage(image, 0, 0, image.Width, image.Height);
+			e.Graphics.DrawImage(image, e.Bounds.X, e.Bounds.Y, image.Width, image.Height);
 			System.Console.WriteLine("Drawing {2} with dimensions {0}, {1}", image.Width, image.Height, e.Index);
 			System.Console.WriteLine("Bound: {0}", e.Bounds);
 		}
