@@ -54,6 +54,7 @@ namespace Crownwood.Magic.Docking
 			this.control = control;
 			this.title = title;
 			page = new TabPage(title);
+			control.Location = Point.Empty;
 			page.Controls.Add(control);
 		}
 
