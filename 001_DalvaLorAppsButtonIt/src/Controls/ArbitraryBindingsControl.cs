@@ -251,8 +251,8 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 
 			RefreshStates();
 			// The tab for the new state exists only after RefreshStates, so it cannot be selected
-			// earlier.
-			CurrentState = newState;
+			// earlier. The command put its own copy of the state into the settings.
+			CurrentState = AllSettings.Instance.GetButtonState(newName);
 		}
 
 		private void removeStateButton_Click(object sender, System.EventArgs e)
@@ -368,7 +368,9 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 
 		public void RefreshStates()
 		{
-			// Every tab is rebuilt in the order of AllSettings.Instance.ButtonStates.
+			// Every tab is rebuilt in the order of AllSettings.Instance.ButtonStates. The focus
+			// leaves the pages first: on Mono, clearing a page that holds it paints a stale tab.
+			this.tabControl.Focus();
 			this.tabControl.TabPages.Clear();
 
 			foreach (ButtonState state in AllSettings.Instance.ButtonStates)
