@@ -11,6 +11,9 @@ using DalvaLor.Apps.ButtonIt.Controls;
 using DalvaLor.Apps.ButtonIt.Dialogs;
 using DalvaLor.Apps.ButtonIt.ProjectClasses;
 using ListOfImages = DalvaLor.GUI.GenericControls.Controls.ListOfImages;
+using ImageButton = DalvaLor.GUI.GenericControls.Controls.ImageButton;
+using Presets = DalvaLor.GUI.GenericControls.Controls.Presets;
+using DalvaLor.Frameworks.ApplicationLib;
 using DalvaLor.GUI.RadControls;
 using DalvaLor.IO.SerializationUtils;
 using DalvaLor.Misc.Utilities;
@@ -60,17 +63,21 @@ namespace ButtonIt.Tests {
 			return (ButtonSpec) group.Buttons[group.Buttons.Count - 1];
 		}
 
-		public static void Undo() {
+		public static MenuItem Menu(string start) {
 			foreach (MenuItem top in Form.Menu.MenuItems) {
 				foreach (MenuItem item in top.MenuItems) {
-					if (item.Text.StartsWith("Undo") && item.Enabled) {
-						item.PerformClick();
-						Application.DoEvents();
-						return;
+					if (item.Text.Replace("&", "").StartsWith(start)) {
+						return item;
 					}
 				}
 			}
-			Assert.Fail("nothing to undo");
+			return null;
+		}
+
+		public static void Undo() {
+			Assert.IsTrue(Menu("Undo").Enabled, "nothing to undo");
+			Menu("Undo").PerformClick();
+			Application.DoEvents();
 		}
 
 		public static void Mouse(Control c, string what, MouseEventArgs e) {
@@ -115,20 +122,33 @@ namespace ButtonIt.Tests {
 		}
 
 		[Test]
-		public void SavedProjectOpensAgainWithItsButtons() {
+		public void SavedProjectOpensAgainWithItsButtonsAndNewAndOpenStartAFreshHistory() {
+			Form1 form = TheProgram.Form;
 			TheProgram.AddButton("Links");
-			TheProgram.Form.LayoutControl.AddInstance(AllSettings.Instance.GetButtonGroup("Default").Buttons[0] as ButtonSpec, new Point(5, 60));
+			form.LayoutControl.AddInstance(AllSettings.Instance.GetButtonGroup("Default").Buttons[0] as ButtonSpec, new Point(5, 60));
 			string file = Path.Combine(TheProgram.WorkDir, "saved.btn");
 			int buttons = AllSettings.Instance.GetButtonGroup("Default").Buttons.Count;
 			int instances = AllSettings.Instance.ButtonInstances.Count;
+			Type styleType = AllSettings.Instance.Style.GetType();
 
 			Serialize.Save(AllSettings.Instance, file);
-			AllSettings loaded = (AllSettings) Serialize.Load(file);
+			DialogAnswerer.Answer("Yes");        // "You have unsaved changes…"
+			typeof(StdApplication).GetMethod("OpenFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form.App, new object[] { file });
+			AllSettings loaded = AllSettings.Instance;
 
 			Assert.AreEqual(buttons, loaded.GetButtonGroup("Default").Buttons.Count);
 			Assert.AreEqual(instances, loaded.ButtonInstances.Count);
 			Assert.AreEqual("Links", ((ButtonSpec) loaded.GetButtonGroup("Default").Buttons[buttons - 1]).Text);
-			Assert.AreEqual(AllSettings.Instance.Style.GetType(), loaded.Style.GetType());
+			Assert.AreEqual(styleType, loaded.Style.GetType());
+			Assert.AreEqual("Button It! - " + file, form.Text);
+			Assert.IsFalse(TheProgram.Menu("Undo").Enabled);
+			Assert.IsFalse(TheProgram.Menu("Redo").Enabled);
+
+			TheProgram.AddButton("Contact");
+			DialogAnswerer.Answer("Yes");        // "You have unsaved changes…"
+			TheProgram.Menu("New").PerformClick();
+			Assert.AreEqual("Button It!", form.Text);
+			Assert.IsFalse(TheProgram.Menu("Undo").Enabled);
 		}
 
 		[Test]
@@ -206,6 +226,15 @@ namespace ButtonIt.Tests {
 			TheProgram.Undo();
 			Assert.AreEqual(new Point(10, 10), AllSettings.Instance.GetButtonInstance(placed[0].Id).Where);
 			Assert.AreEqual(new Point(10, 100), AllSettings.Instance.GetButtonInstance(placed[1].Id).Where);
+			Size parent = layout.Parent.ClientSize;
+			Assert.IsTrue(layout.Width >= parent.Width && layout.Height >= parent.Height, "the canvas covers its panel");
+
+			TheProgram.Mouse(layout, "MouseDown", new MouseEventArgs(MouseButtons.Left, 1, 12, 12, 0));
+			TheProgram.Mouse(layout, "MouseMove", new MouseEventArgs(MouseButtons.Left, 0, parent.Width + 12, 12, 0));
+			TheProgram.Mouse(layout, "MouseUp", new MouseEventArgs(MouseButtons.Left, 1, parent.Width + 12, 12, 0));
+			Rectangle moved = layout.NormalRectangle(AllSettings.Instance.GetButtonInstance(placed[0].Id));
+			Assert.Greater(moved.Right, parent.Width);
+			Assert.GreaterOrEqual(layout.Width, moved.Right, "the canvas grows to hold a button dragged past its edge");
 		}
 
 		[Test]
@@ -316,7 +345,35 @@ namespace ButtonIt.Tests {
 			MeasureItemEventArgs e = new MeasureItemEventArgs(list.CreateGraphics(), list.Items.IndexOf("Plain"), 1);
 			typeof(ComboBox).GetMethod("OnMeasureItem", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { e });
 
-			Assert.AreEqual(AllSettings.Instance.Style.MakeSampleImage(false, Color.Transparent).Height, e.ItemHeight);
+			Bitmap sample = AllSettings.Instance.Style.MakeSampleImage(false, Color.Transparent);
+			Assert.AreEqual(sample.Height, e.ItemHeight);
+
+			Bitmap dropDown = new Bitmap(sample.Width, 2 * sample.Height);
+			Rectangle secondRow = new Rectangle(0, sample.Height, sample.Width, sample.Height);
+			DrawItemEventArgs draw = new DrawItemEventArgs(Graphics.FromImage(dropDown), list.Font, secondRow, list.Items.IndexOf("Plain"), DrawItemState.None);
+			typeof(ComboBox).GetMethod("OnDrawItem", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { draw });
+			Point middle = new Point(sample.Width / 2, sample.Height / 2);
+			Assert.AreEqual(sample.GetPixel(middle.X, middle.Y), dropDown.GetPixel(middle.X, sample.Height + middle.Y), "drawn in its own row");
+			Assert.AreEqual(0, dropDown.GetPixel(middle.X, middle.Y).A, "the row above stays as it was");
+
+			// The program started again finds the preset on disk; Delete removes it from the list.
+			Presets restarted = new Presets();
+			restarted.Presetable = ((Presets) presets).Presetable;
+			ComboBox restartedList = (ComboBox) TheProgram.Find(restarted, "loadComboBox");
+			restartedList.SelectedItem = "Plain";
+			DialogAnswerer.Answer("Yes");        // "Really delete preset 'Plain'?"
+			((Button) TheProgram.Find(restarted, "deleteButton")).PerformClick();
+			CollectionAssert.DoesNotContain(restarted.PresetNames, "Plain");
+		}
+
+		[Test]
+		public void ImageButtonsWithoutTheirArtAreSizedToTheirCaptions() {
+			Control presets = TheProgram.Find(TheProgram.Form, "stylePresets");
+			ImageButton load = (ImageButton) TheProgram.Find(presets, "loadButton");
+			Assert.IsNull(load.NormalImage);
+
+			Size text = load.CreateGraphics().MeasureString("Load", load.Font).ToSize();
+			Assert.AreEqual(new Size(text.Width + 25, text.Height + 10), load.Size);
 		}
 	}
 }
