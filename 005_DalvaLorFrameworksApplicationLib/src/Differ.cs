@@ -61,12 +61,17 @@ namespace DalvaLor.Frameworks.ApplicationLib
 			{
 				get
 				{
-					// This reflects only recorded entries. A stored postDiff alone does not count.
+					// This reflects only recorded entries. A stored postDiffs entry alone does not count.
 					return Keys.Count > 0;
 				}
 			}
 
-			Differ.DiffNode postDiff = null;
+			/// <summary>
+			/// Per property name, the diff replayed over a replacement whose runtime type
+			/// changed. Missing from diffs saved before it existed.
+			/// </summary>
+			[System.Runtime.Serialization.OptionalField]
+			Hashtable postDiffs = new Hashtable();
 			
 			/// <summary>
 			/// X[name] returns the difference object that describes
@@ -173,7 +178,8 @@ namespace DalvaLor.Frameworks.ApplicationLib
 								property.Name,comparerMethod);
 						}
 						/* is a collection */
-						else if (collectionType.IsAssignableFrom(propertyType))
+						else if (collectionType.IsAssignableFrom(propertyType)
+							&& origPropVal != null && modPropVal != null)
 						{
 							CollectionDiff collectDiff =
 								new CollectionDiff( origPropVal as ICollection,
@@ -184,7 +190,8 @@ namespace DalvaLor.Frameworks.ApplicationLib
 							if (collectDiff != null && collectDiff.HasDifferences)
 								this[property.Name] = collectDiff;
 						}
-						/* otherwise it's not primitive or a collection, so recurse */
+						/* otherwise it's not primitive or a collection (or it is a
+						 * collection that is or becomes null), so recurse */
 						else
 						{
 							AddRecursableDiff(origPropVal,
@@ -258,9 +265,9 @@ namespace DalvaLor.Frameworks.ApplicationLib
 					ObjUtils.CopyPublicProperties(origVal,this[name]);
 					// The replacement is already a deep copy of modifiedVal, so it is diffed
 					// against modifiedVal after the public properties of the old value have been
-					// pushed into it. The resulting postDiff is replayed in ApplyTo to restore the
-					// modified values over those copied properties.
-					postDiff = Differ.PropertyDiff(this[name],modifiedVal);
+					// pushed into it. The resulting diff is kept under the property's name and replayed
+					// in ApplyTo to restore the modified values over those copied properties.
+					postDiffs[name] = Differ.PropertyDiff(this[name],modifiedVal);
 				}
 				/* is a diff recursable type, but not the same and they aren't a primitive */
 				else if (!ObjUtils.Equals(origVal,modifiedVal,comparerMethod))
@@ -313,7 +320,7 @@ namespace DalvaLor.Frameworks.ApplicationLib
 							
 							diff.ApplyTo(subObject);
 						}
-						else if (property.PropertyType.IsAssignableFrom(changeVal.GetType()))
+						else if (!(changeVal is MakeNull) && property.PropertyType.IsAssignableFrom(changeVal.GetType()))
 						{
 							object propertyVal = property.GetValue(target,null);
 							object clonedObj = ObjUtils.DeepCopy(changeVal);
@@ -325,8 +332,8 @@ namespace DalvaLor.Frameworks.ApplicationLib
 					
 							/*  If it's a null diff then we might have some difs in this
 							 * instead */
-							if (null != postDiff)
-								ApplyDiffInPlace(postDiff,clonedObj);
+							if (null != postDiffs)
+								ApplyDiffInPlace(postDiffs[name] as DiffNode,clonedObj);
 							property.SetValue(target,clonedObj,null);
 						}
 						else if (changeVal is MakeNull)
@@ -424,10 +431,27 @@ namespace DalvaLor.Frameworks.ApplicationLib
 					et1.MoveNext();
 					et2.MoveNext();
 				
-					/* if they're not the same type then
+					/* a null item can't be diffed: record a MakeNull or
+					 * a copy of the new item */
+					if (et1.Current == null || et2.Current == null)
+					{
+						if (et1.Current == et2.Current)
+							changes.Add(null);
+						else
+						{
+							changes.Add(et2.Current == null ? (object)MakeNull.OnlyValue : ObjUtils.DeepCopy(et2.Current));
+							hasDifferences = true;
+						}
+						continue;
+					}
+
+					/* if they're not the same type, or are numbers, enums or
+					 * strings (no properties to diff) that differ, then
 					 * record a copy of the modified item */
-					if (et1.Current.GetType() != 
-						et2.Current.GetType() )
+					Type itemType = et1.Current.GetType();
+					if (itemType != et2.Current.GetType()
+						|| ((itemType.IsPrimitive || itemType.IsEnum || itemType == typeof(string))
+							&& !et1.Current.Equals(et2.Current)))
 					{
 						changes.Add(ObjUtils.DeepCopy(et2.Current));
 						hasDifferences = true;
@@ -455,7 +479,7 @@ namespace DalvaLor.Frameworks.ApplicationLib
 				{
 					if (i >= startIndex)
 					{
-						additions.Add(o);
+						additions.Add(ObjUtils.DeepCopy(o));
 						hasDifferences = true;
 					}
 					
@@ -527,7 +551,7 @@ namespace DalvaLor.Frameworks.ApplicationLib
 						
 				//and add on the rest
 				foreach ( object o in additions)
-					addMethod.Invoke( collection, new object[] {o});
+					addMethod.Invoke( collection, new object[] {ObjUtils.DeepCopy(o)});
 			}
 		}
 		

@@ -135,7 +135,14 @@ namespace DalvaLor.Frameworks.ApplicationLib
 			if(Environment.GetCommandLineArgs().Length>1)
 			{
 				// This runs in the constructor, before the form's Load event has built the menus.
-				OpenFile(Environment.GetCommandLineArgs()[1]);
+				try
+				{
+					OpenFile(Environment.GetCommandLineArgs()[1]);
+				}
+				catch(Exception ex)
+				{
+					Except.Report(ex, "Couldn't open file:");
+				}
 			}
 		}
 
@@ -332,6 +339,11 @@ namespace DalvaLor.Frameworks.ApplicationLib
 					SetUndoRedoText();
 				}
 			}
+			else
+			{
+				// Without undo the stack still marks that something changed since the last save.
+				undoStack.Do(cmd);
+			}
 			SetTitle();
 		}
 
@@ -386,12 +398,12 @@ namespace DalvaLor.Frameworks.ApplicationLib
 		{
 			if (CheckUnsavedChanges())
 			{
-				// The file name and recent list are updated before loading. If the load fails, the
-				// name still points at the file that failed.
-				this.fileName = fileName;
+				// The recent list is updated before loading. The file name is taken only once the
+				// load succeeded, so a failed load leaves the open document under its own name.
                 NoteFileUsed(fileName);
 				ReloadRecentFiles();
 				StdSettings.Load(fileName);
+				this.fileName = fileName;
 				StartFreshHistory();
 				HandleNewSettings();
                 

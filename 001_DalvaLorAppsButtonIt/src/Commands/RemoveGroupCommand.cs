@@ -34,7 +34,7 @@ namespace DalvaLor.Apps.ButtonIt.Commands
 
             removedGroup = allSettings.GetButtonGroup(groupName);
             // The removed instances are kept so that Undo can add the same objects back.
-            removedInstances = allSettings.RemoveGroupInstances(Form1.Instance.CurrentGroup);
+            removedInstances = allSettings.RemoveGroupInstances(removedGroup);
 
             allSettings.ButtonGroups.Remove(removedGroup);
 	

@@ -187,6 +187,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 					{
 						menuForm.Close();
 					}
+					mouseDownPanel = null;
 				}
 			}
 		}

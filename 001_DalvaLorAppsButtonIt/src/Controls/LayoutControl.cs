@@ -332,6 +332,11 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 		{
 			Point ptCurrent		= new Point(e.X, e.Y);
 
+			if (settings == null)
+			{
+				return;
+			}
+
 			foreach (ButtonInstance instance in this.settings.ButtonInstances)
 			{
 				// Buttons in a group with an empty context are skipped. Others are redrawn only

@@ -463,7 +463,7 @@ namespace DalvaLor.Apps.ButtonIt.Dialogs
 					_manager.LoadConfigFromFile(style + layoutFileName, true);
 					foreach(Content c in _manager.Contents)
 					{
-						if (c == c.ParentWindowContent.Contents[0])
+						if (c.ParentWindowContent != null && c == c.ParentWindowContent.Contents[0])
 							c.BringToFront();
 					}
 				}
@@ -544,7 +544,7 @@ namespace DalvaLor.Apps.ButtonIt.Dialogs
 				{
 					foreach(Content c in owner._manager.Contents)
 					{
-						if (c.IsFront && c.ParentWindowContent.Contents.Count != 1)
+						if (c.IsFront && c.ParentWindowContent != null && c.ParentWindowContent.Contents.Count != 1)
 						{
 							unchanged.Add(c);
 						}

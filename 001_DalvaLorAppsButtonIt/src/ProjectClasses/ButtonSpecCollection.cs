@@ -36,7 +36,7 @@ namespace DalvaLor.Apps.ButtonIt.ProjectClasses
 		}
 		public ButtonSpec Spec {
 			get{
-				return Spec;
+				return Count > 0 ? this[0].Spec : null;
 			}
 		}
 
@@ -99,7 +99,7 @@ namespace DalvaLor.Apps.ButtonIt.ProjectClasses
 		/// CollectionBase calls this for both Remove and RemoveAt, so either one refreshes the
 		/// preview. Clear does not come through here.
 		/// </summary>
-		protected override void OnRemove(int index, object c) 
+		protected override void OnRemoveComplete(int index, object c) 
 		{
 			DalvaLor.Apps.ButtonIt.Form1.Instance.UpdatePreview();
 		}

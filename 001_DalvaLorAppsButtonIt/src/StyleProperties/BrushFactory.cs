@@ -31,7 +31,7 @@ namespace DalvaLor.Apps.ButtonIt.StyleProperties
         bool colourTheTexture;
         bool saturateTheTexture;
         bool setLightnessForTheTexture;
-        float scale;
+        float scale = 1;
         ImageFromDisk texture;
         /// <summary>
         /// Left out of serialisation, so it can come back null; PostDeserialise then creates an
@@ -230,6 +230,9 @@ namespace DalvaLor.Apps.ButtonIt.StyleProperties
         public Brush GetBrush(Rectangle rect)
         {
             Brush bitmapBrush = null;
+            // Bitmap rejects a zero dimension, so an empty rectangle still gets a 1-pixel tile.
+            if (rect.Width == 0) rect.Width = 1;
+            if (rect.Height == 0) rect.Height = 1;
             if (texture != null)
             {
                 bitmapBrush = new TextureBrush(GetColouredTexture(rect.Size),
@@ -237,10 +240,6 @@ namespace DalvaLor.Apps.ButtonIt.StyleProperties
             }
             else
             {
-                // Bitmap rejects a zero dimension, so an empty rectangle still gets a 1-pixel
-                // colour tile.
-                if (rect.Width == 0) rect.Width = 1;
-                if (rect.Height == 0) rect.Height = 1;
                 Bitmap newImage = colouring.GetColourBitmap(rect.Size);
                 bitmapBrush = new TextureBrush(newImage,
                                                WrapMode.TileFlipXY);

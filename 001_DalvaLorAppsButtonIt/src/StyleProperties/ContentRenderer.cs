@@ -170,7 +170,7 @@ namespace DalvaLor.Apps.ButtonIt.StyleProperties
             graphics.FillPath(dropShadowBrush, contentPath);
 
             contentPath.Transform(MatrixUtils.Translation(-dropShadowDistance, -dropShadowDistance));
-            graphics.FillPath(dropShadowBrush, contentPath);
+            dropShadowBrush.Dispose();
         }
 
         public override string ToString()
@@ -640,13 +640,15 @@ namespace DalvaLor.Apps.ButtonIt.StyleProperties
                 Pen p = new Pen(penColor, i);
                 p.Alignment = PenAlignment.Inset;
                 g.DrawPath(p, gPath);
+                p.Dispose();
             }
 
             Drawing.ImageUtils.LightingProcessor lit = lightingSettings.MakeLightingProcessor();
             // A null texture passes null; otherwise the scene gets a new bitmap made from the
             // texture image.
+            Bitmap textureCopy = texture != null ? new Bitmap(texture.Image) : null;
             Drawing.ImageUtils.LitScene scene = new Drawing.ImageUtils.LitScene(bMap, new Drawing.ImageUtils.ImageFunction2D(bMap, Drawing.ImageUtils.EdgeAction.Zero, 0),
-                texture != null ? new Bitmap(texture.Image) : null);
+                textureCopy);
 
             Bitmap returnBMap = lit.Process(scene);
 
@@ -655,6 +657,16 @@ namespace DalvaLor.Apps.ButtonIt.StyleProperties
             // The destination is bMap's size divided by upSample, which undoes the 2x scaling.
             graphics.DrawImage(returnBMap, new Rectangle(0, 0, bMap.Width / upSample, bMap.Height / upSample),
                 new Rectangle(0, 0, bMap.Width, bMap.Height), GraphicsUnit.Pixel);
+
+            g.Dispose();
+            gPath.Dispose();
+            startBrush.Dispose();
+            returnBMap.Dispose();
+            bMap.Dispose();
+            if (textureCopy != null)
+            {
+                textureCopy.Dispose();
+            }
         }
 
         public override string ToString()

@@ -175,15 +175,15 @@ namespace DalvaLor.Apps.ButtonIt.Styles
                 int i = 0;
 
                 // The number of steps is set by how many shrinks it takes for the left edge to
-                // reach bevelWidth. The step count is also the grey level, so it must stay below
-                // 256 for Color.FromArgb to accept it.
+                // reach bevelWidth. The step count is also the grey level, held at 255 at most,
+                // which Color.FromArgb accepts.
                 while (path.GetBounds().Left < bevelWidth)
                 {
                     path.Transform(scaleDownTransform);
 
                     // Each inner ring is one level brighter than the ring outside it, which gives
                     // the emboss a slope to light.
-                    int val = i; ;
+                    int val = Math.Min(i, 255);
 
                     Brush solidBrush = new SolidBrush(Color.FromArgb(val, val, val));
 
