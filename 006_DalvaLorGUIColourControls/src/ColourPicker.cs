@@ -41,8 +41,9 @@ namespace DalvaLor.GUI.ColourControls
 			get { return Color.FromArgb(transparentTrackBar.Value, colourCircle.Colour); }
 			set
 			{
-				colourCircle.Colour = value;
+				// The alpha is set first, so ColourChanged from the circle already reports it.
 				transparentTrackBar.Value = (int)value.A;
+				colourCircle.Colour = value;
 			}
 		}
 
@@ -237,7 +238,8 @@ namespace DalvaLor.GUI.ColourControls
 			// Stops colourCircle_ColourChanged rewriting the box mid-keystroke. The key is not
 			// marked handled, so the box still inserts it.
 			dontChangeText = true;
-			Colour = ColorTranslator.FromHtml(text);
+			// The typed text holds no alpha, so the chosen transparency is kept.
+			Colour = Color.FromArgb(transparentTrackBar.Value, ColorTranslator.FromHtml(text));
 			dontChangeText = false;
 			Dbg.WriteLine(0, "text: {0} ctl.text: {1}", text, webColorTextBox.Text);
 		}
@@ -283,7 +285,12 @@ namespace DalvaLor.GUI.ColourControls
 
             int squarePlusBoxSize = squareSize + boxSize;
 
+            // The old swatches are disposed, so their window handles do not pile up.
+            Control[] oldPanels = new Control[savedGroupBox.Controls.Count];
+            savedGroupBox.Controls.CopyTo(oldPanels, 0);
             savedGroupBox.Controls.Clear();
+            foreach (Control oldPanel in oldPanels)
+                oldPanel.Dispose();
             // Row-major grid with a 25 px pitch from (20,20). A 272×104 box gives 9 columns × 3
             // rows. Changing the column count moves saved indices to other positions, and unsaved
             // indices show white.

@@ -118,6 +118,7 @@ namespace DalvaLor.GUI.RadControls
             this.propertyLayout.SuppressGroupBoxLayout = false;
             this.propertyLayout.TabIndex = 0;
             this.propertyLayout.PropertyChanged += new PropertyLayout.PropertyChangedEventHandler(this.propertyLayout_PropertyChanged);
+            this.propertyLayout.PropertyChanging += new PropertyLayout.PropertyChangingEventHandler(this.propertyLayout_PropertyChanging);
             // 
             // label1
             // 

@@ -84,10 +84,15 @@ namespace DalvaLor.GUI.RadControls
 			set
 			{
 				autoSize=value;
-				AutoSizeNow();
-				propertyLayout.SizeChanged+=new EventHandler(propertyLayout_SizeChanged);
-				propertyLayout.AutoSize=true;
-			    this.Anchor=AnchorStyles.Top|AnchorStyles.Left;
+				// Unhooked first, so setting it again adds no second handler.
+				propertyLayout.SizeChanged-=new EventHandler(propertyLayout_SizeChanged);
+				if (value)
+				{
+					AutoSizeNow();
+					propertyLayout.SizeChanged+=new EventHandler(propertyLayout_SizeChanged);
+					propertyLayout.AutoSize=true;
+				    this.Anchor=AnchorStyles.Top|AnchorStyles.Left;
+				}
 			}
 		}
 

@@ -43,9 +43,12 @@ namespace DalvaLor.GUI.RadControls
 			DialogResult res=dialog.ShowDialog();
 			if(res==DialogResult.OK)
 			{
-				// Setting the text raises TextChanged, which already writes the property and
-				// raises both events. ButtonClicked then writes and raises them again.
-				value=GetTextBox().Text=dialog.SelectedPath;
+				// The text box only shows the pick: TextChanged is unhooked meanwhile, so the
+				// caller writes the property and raises both events, in order, once.
+				TextBox tb=GetTextBox();
+				tb.TextChanged-=new EventHandler(textBox_TextChanged);
+				value=tb.Text=dialog.SelectedPath;
+				tb.TextChanged+=new EventHandler(textBox_TextChanged);
 			}
 			return value;
 			

@@ -48,10 +48,11 @@ namespace DalvaLor.GUI.GenericControls.Controls
 						rightHandContainerPanel.Controls.Add(rightHandSubPanel);
 						break;
 					default:
-						// A column count of 3 yields a nested grid with the default of 2 columns,
-						// so each level handles one column; counts above 3 still nest only one
-						// level here.
+						// The nested grid takes the remaining columns, so each level handles one
+						// column: 3 gives a nested grid with its default of 2, 4 one with 3.
 						rightHandControlGrid = new ControlGrid();
+						if (numColumns > 3)
+							rightHandControlGrid.NumColumns = numColumns - 1;
 						rightHandControlGrid.AutoScroll = false;
 						rightHandControlGrid.Name = "rightHandSubPanel";
 						rightHandControlGrid.Size = rightHandContainerPanel.Size;

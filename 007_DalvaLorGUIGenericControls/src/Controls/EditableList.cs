@@ -135,7 +135,7 @@ namespace DalvaLor.GUI.GenericControls.Controls
         private void removeButton_Click(object sender, System.EventArgs e)
         {
             bool ok = ConfirmDialog.Show(confirmDeleteText, confirmDeleteToken);
-            if(ok) 
+            if(ok && list.SelectedItem != null) 
             {
                 DeleteItem(list.SelectedItem);
             }

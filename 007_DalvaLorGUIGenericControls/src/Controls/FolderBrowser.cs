@@ -49,9 +49,13 @@ namespace DalvaLor.GUI.GenericControls.Controls
             {
                 DirectoryInfo di = new DirectoryInfo(dir);
                 BrowserNode node = this.ExpandToShow(di);
-                this.treeView.SelectedNode = node.TreeViewNode;
-                this.treeView.Refresh();
-                this.selectedDirectory = dir;
+                // Null when a folder on the way could not be listed.
+                if (node != null)
+                {
+                    this.treeView.SelectedNode = node.TreeViewNode;
+                    this.treeView.Refresh();
+                    this.selectedDirectory = dir;
+                }
             }
 
             loaded = true;
@@ -83,6 +87,8 @@ namespace DalvaLor.GUI.GenericControls.Controls
 				// whose children are the logical drives.
 				parent = (BrowserNode)treeView.Nodes[0].Tag;
 			}
+			if (parent == null)
+				return null;
 
             // Each level is re-read from disk before it is searched, so the match is found even if
             // that level was never expanded.
@@ -93,14 +99,14 @@ namespace DalvaLor.GUI.GenericControls.Controls
 				BrowserNode bn = (BrowserNode)child.Tag;
 				DirectoryInfo bndi = new DirectoryInfo(bn.GetPath());
 				// Compared ignoring case because Windows paths are case-insensitive; "c:\temp"
-				// matches "C:\Temp".
-				if (string.Equals(bndi.FullName, di.FullName, StringComparison.OrdinalIgnoreCase)) {
+				// matches "C:\Temp". A trailing separator is ignored too, so "C:\Temp\" matches.
+				if (string.Equals(bndi.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar),
+					di.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar), StringComparison.OrdinalIgnoreCase)) {
 					return bn;
 				}
 			}
 
-			// Null when the folder was not listed, for example when reading its parent failed;
-			// callers then hit a null node.
+			// Null when the folder was not listed, for example when reading its parent failed.
 			return null;
 		}
 
@@ -231,9 +237,13 @@ namespace DalvaLor.GUI.GenericControls.Controls
 			// Set while children are rebuilt so BeforeExpand does not repopulate and AfterSelect
 			// does not overwrite selectedDirectory when the tree changes selection during Clear.
 			populating = true;
-			node.TreeViewNode.Nodes.Clear();
-			node.PopulateChildren();
-			populating = false;
+			try {
+				node.TreeViewNode.Nodes.Clear();
+				node.PopulateChildren();
+			}
+			finally {
+				populating = false;
+			}
 		}
 		/// <summary>
 		/// Represents nodes in our tree
@@ -334,14 +344,17 @@ namespace DalvaLor.GUI.GenericControls.Controls
 
 			public override void PopulateChildren() {
 				try {
-					// Only IOException is caught here; any other exception from reading the folder
-					// propagates to the caller.
+					// IOException and a denied access are caught here; any other exception from
+					// reading the folder propagates to the caller.
 					DirectoryInfo [] dis = di.GetDirectories();
 					foreach (DirectoryInfo tdi in dis) {
 						new FolderNode(browser, this.TreeViewNode.Nodes, tdi.FullName);
 					}
 				}
 				catch (System.IO.IOException e) {
+					Except.Report(e, "Couldn't open folder: ");
+				}
+				catch (System.UnauthorizedAccessException e) {
 					Except.Report(e, "Couldn't open folder: ");
 				}
 			}

@@ -373,6 +373,11 @@ namespace DalvaLor.GUI.GenericControls.Controls
 				pe.Graphics.DrawLine(borderLightPen, Width - 1, Height - 1, Width - 1, 0);
 			}
 
+			this.shownXMin = xMin;
+			this.shownXMax = xMax;
+			this.shownYMin = yMin;
+			this.shownYMax = yMax;
+
 			this.xMax = oXMax;
 			this.xMin = oXMin;
 			this.yMax = oYMax;
@@ -621,7 +626,18 @@ namespace DalvaLor.GUI.GenericControls.Controls
 			{
 				this.mouseScale = true;
 				// Dragging edits a fixed range, so autoscale is turned off or the next paint would
-				// replace the drag result.
+				// replace the drag result. The drag starts from the range on screen, which
+				// autoscale set for the last paint.
+				if (autoScaleX)
+				{
+					this.xMin = shownXMin;
+					this.xMax = shownXMax;
+				}
+				if (autoScaleY)
+				{
+					this.yMin = shownYMin;
+					this.yMax = shownYMax;
+				}
 				this.AutoScaleX = AutoScaleY = false;
 				this.Capture = true;
 				this.mappingPointX = this.IMapX(e.X);
@@ -639,8 +655,9 @@ namespace DalvaLor.GUI.GenericControls.Controls
 			}
 			else if (e.Button == MouseButtons.Right)
 			{
-				// Right-click toggles smoothing between 1 and 7. Any other value v becomes 8 - v.
-				this.smoothing = 8 - this.smoothing;
+				// Right-click toggles smoothing between 1 and 7. Any other value v becomes 8 - v,
+				// but never less than 1, which paint needs.
+				this.smoothing = Math.Max(1, 8 - this.smoothing);
 
 				Invalidate();
 			}
@@ -648,6 +665,7 @@ namespace DalvaLor.GUI.GenericControls.Controls
 		}
 
 		double mappingPointX = 0, mappingPointY = 0;
+		double shownXMin = 0, shownXMax = 0, shownYMin = 0, shownYMax = 0;
 		private void Graph_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			if (this.mouseScale == true)

@@ -158,7 +158,6 @@ namespace DalvaLor.GUI.GenericControls.Controls
 
 		public ImageButton(Image normalImage, Image depressedImage)
 		{
-			MessageBox.Show ("Size change");
 			this.ResizeRedraw = true;
 			this.normalImage = normalImage;
 			this.depressedImage = depressedImage;

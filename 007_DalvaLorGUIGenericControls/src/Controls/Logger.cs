@@ -105,9 +105,9 @@ namespace DalvaLor.GUI.GenericControls.Controls
 				textBox.Text += outputLine + "\r\n";
 
 			if (autoScroll) {
-				// Selecting to the end moves the caret to the end so that ScrollToCaret shows the
-				// newest line.
-				textBox.Select(0, textBox.Text.Length);
+				// The caret goes to the end with nothing selected, so that ScrollToCaret shows the
+				// newest line and the next Log still autoscrolls.
+				textBox.Select(textBox.Text.Length, 0);
 				textBox.ScrollToCaret();
 			}
 		}

@@ -159,7 +159,8 @@ namespace DalvaLor.GUI.GenericControls.Controls
 			
 				hl.Add(okButton);
 
-			// When hasCancel is false, cancelButton keeps whatever it held before, or stays null.
+			// When hasCancel is false, cancelButton is null, so the form gets no cancel button.
+			cancelButton = null;
 			if (hasCancel)
 			{
 				cancelButton = new ImageButton ();

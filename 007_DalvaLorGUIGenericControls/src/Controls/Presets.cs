@@ -93,6 +93,7 @@ namespace DalvaLor.GUI.GenericControls.Controls
 			public void LoadPresetList()
 			{
 				presetsHash.Clear();
+				serialisedHash.Clear();
 				foreach(string filename in Directory.GetFiles(dirName))
 				{
 					try{
@@ -187,6 +188,8 @@ namespace DalvaLor.GUI.GenericControls.Controls
 					CreateWatcher(tid);
 					foreach(Control c in this.Controls)
 						c.Enabled = true;
+					// The list is read again for the new object's store.
+					loaded = false;
 					LoadPresetList();
 					autoName = value as IAutoNamedPresetable;
 					renderer = value as IGraphicPresetable;

@@ -20,13 +20,13 @@ namespace DalvaLor.GUI.GenericControls.Dialogs
 		}
 		
 		/// <summary>
-		/// True for Windows NT with major version above 4 and minor above 0, for example 5.1 but
-		/// not 6.0.
+		/// True for Windows NT 5 with minor version above 0, that is 5.1 and 5.2, but not 5.0 or
+		/// any 6.x.
 		/// </summary>
 		public static bool IsXP()
 		{
 			return (System.Environment.OSVersion.Platform == System.PlatformID.Win32NT &&
-				System.Environment.OSVersion.Version.Major > 4 &&
+				System.Environment.OSVersion.Version.Major == 5 &&
 				System.Environment.OSVersion.Version.Minor > 0);
 		}
 

@@ -194,7 +194,8 @@ namespace DalvaLor.GUI.GenericControls.Dialogs
 
 		private void comboBox_TextChanged(object sender, System.EventArgs e)
 		{
-			selectedItem = comboBox.Text;
+			// The text of a chosen entry keeps the entry itself, whichever event comes last.
+			selectedItem = comboBox.SelectedItem == null ? comboBox.Text : comboBox.SelectedItem;
 		}
 
 		public string Title

@@ -368,6 +368,9 @@ namespace DalvaLor.GUI.GenericControls.Dialogs
 			// if the control implements IValidatable, then
 			// validate and update here.
 			IValidatable iv = Control as IValidatable;
+			// Shown with a label, the control sits in a layout panel and is the focus control.
+			if (iv == null)
+				iv = focusControl as IValidatable;
 			if (iv != null)
 			{
 				try

@@ -207,6 +207,8 @@ namespace DalvaLor.GUI.GenericControls.Dialogs {
 
         // Favourites code
         private void addFavouritesButton_Click(object sender, System.EventArgs e) {
+            // Nothing is added before a folder is selected.
+            if (SelectedDirectory == null) return;
             AddFavourite(SelectedDirectory);
             SaveFavourites();
         }
