@@ -49,6 +49,8 @@ namespace DalvaLor.IO.IOUtils
 
 			exitThread = new ManualResetEvent( false );
 			pollThread = new Thread( new ThreadStart( PollThread ) );
+			// A background thread, so a monitor that is never disposed does not keep the process alive.
+			pollThread.IsBackground = true;
 			pollThread.Start();
 		}
 

@@ -85,11 +85,11 @@ namespace DalvaLor.IO.IOUtils
 
     public static bool MatchesSpec(string path, string spec)
     {
-      // Only + is escaped, so other regex characters in the spec, such as . or (, keep their regex
-      // meaning. For example, "a.txt" also matches "abtxt".
-      string rs = Regex.Replace(spec, @"([+])", @"\${1}");  // Escape Any Plus'es
-      rs        = Regex.Replace(rs, @"\*", @".*");          // Convert * to .*
-      rs        = Regex.Replace(rs, @"\?", @".");           // Convert ? to .
+      // Every regex character in the spec is escaped, so only * and ? are wildcards. For
+      // example, "a.txt" matches "a.txt" but not "abtxt".
+      string rs = Regex.Escape(spec);                       // Escape every regex character
+      rs        = rs.Replace(@"\*", @".*");                 // Convert * to .*
+      rs        = rs.Replace(@"\?", @".");                  // Convert ? to .
 
       return Regex.IsMatch(path, "^" + rs + "$", RegexOptions.IgnoreCase);
     }
@@ -109,7 +109,10 @@ namespace DalvaLor.IO.IOUtils
       FindFiles(handler, new DirectoryInfo(baseDir), includeFiles, includeDirectories);
     }
 
-    public static void FindFiles(FileHandler handler, DirectoryInfo di, bool includeFiles, bool includeDirectories)
+    /// <summary>
+    /// Returns false when the handler stopped the walk, so the levels above stop too.
+    /// </summary>
+    public static bool FindFiles(FileHandler handler, DirectoryInfo di, bool includeFiles, bool includeDirectories)
     {
       if (includeFiles)
       {
@@ -117,23 +120,24 @@ namespace DalvaLor.IO.IOUtils
         {
           // Handlers return false to skip all remaining files/directories
           if (!handler(fi.FullName))
-            return;
+            return false;
         }
       }
 
-      // A false result for a directory only stops this level. The parent keeps walking its other
-      // siblings.
+      // A false result at any depth stops the whole walk.
       foreach(DirectoryInfo child in di.GetDirectories())
       {
         if (includeDirectories)
         {
           // Return false to skip remaining directories/files
           if (!handler(child.FullName))
-            break;
+            return false;
         }
         
-        FindFiles(handler, child, includeFiles, includeDirectories);
+        if (!FindFiles(handler, child, includeFiles, includeDirectories))
+          return false;
       }
+      return true;
     }
   }
 }

@@ -50,6 +50,12 @@ namespace DalvaLor.IO.SerializationUtils {
         string[] typeFieldNames = enumerator.Name.Split (';');
 
         if (typeFieldNames.Length > 2) break; // SOAP formatter barfs on simple type names
+        if (typeFieldNames.Length < 2) {
+          // a name without a type was written by the type's own GetObjectData: a field of the type
+          FieldInfo ownField = startingType.GetField (enumerator.Name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+          if (ownField != null) ownField.SetValue (obj, value);
+          continue;
+        }
 
         string typeName = typeFieldNames[0];
         string fieldName = typeFieldNames[1];
@@ -82,7 +88,7 @@ namespace DalvaLor.IO.SerializationUtils {
         postDeserialisers[startingType] = postDeserialise = ReflectUtils.GetAttribute (startingType, typeof (PostDeserialiseAttribute)) as PostDeserialiseAttribute;
       }
       if (postDeserialise != null) {
-        MethodInfo method = startingType.GetMethod (postDeserialise.MethodName);
+        MethodInfo method = startingType.GetMethod (postDeserialise.MethodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
         method.Invoke (obj, new object[0]);
       }
       return null;

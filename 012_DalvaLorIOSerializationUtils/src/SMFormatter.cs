@@ -43,6 +43,10 @@ namespace DalvaLor.IO.SerializationUtils
 		public override void Serialize(Stream stream, object obj)
 		{
 			table.Clear();
+			// Each call starts afresh, so its root is 0 and every object it reaches is written.
+			nextId=0;
+			m_idGenerator=new ObjectIDGenerator();
+			m_objectQueue=new Queue();
 			lock (this)
 			{
 				doc=new XmlDocument();
@@ -89,9 +93,10 @@ namespace DalvaLor.IO.SerializationUtils
 				{
 					SerializationEntry entry=entries.Current;
 					WriteMember(entry.Name,entry.Value,null);
-					if (!entry.ObjectType.IsValueType && entry.Value!=null && entry.ObjectType!= typeof(string))
+					// The value's own type decides, since the entry may be declared as an interface.
+					if (entry.Value!=null && !entry.Value.GetType().IsValueType && entry.Value.GetType()!= typeof(string))
 					{
-						if (!entry.ObjectType.IsClass)
+						if (!entry.Value.GetType().IsClass)
 						{
 							throw new ApplicationException("Only expected classes as reference types... sorry...");
 						}
@@ -142,9 +147,10 @@ namespace DalvaLor.IO.SerializationUtils
 						throw new ApplicationException("Expected fields only... sorry...");
 					object val=field.GetValue(obj);
 					WriteMember(field.Name,val,field.FieldType);
-					if (!field.FieldType.IsValueType && val!=null && field.FieldType!=typeof(string))
+					// The value's own type decides, since the field may be declared as an interface.
+					if (val!=null && !val.GetType().IsValueType && val.GetType()!=typeof(string))
 					{
-						if (!field.FieldType.IsClass)
+						if (!val.GetType().IsClass)
 						{
 							throw new ApplicationException("Only expected classes as reference types... sorry...");
 						}
@@ -189,7 +195,8 @@ namespace DalvaLor.IO.SerializationUtils
 				
 		protected override void WriteDateTime(DateTime val, string name) 
 		{
-			WriteVal(val.ToString("s"),name,WritingRefType==val.GetType()?null:val.GetType());
+			// The round-trip form keeps fractions of a second and the Kind.
+			WriteVal(val.ToString("o",System.Globalization.CultureInfo.InvariantCulture),name,WritingRefType==val.GetType()?null:val.GetType());
 		}
 		 
 				
@@ -201,13 +208,13 @@ namespace DalvaLor.IO.SerializationUtils
 				
 		protected override void WriteDouble(double val, string name) 
 		{
-			WriteParsableFromToString(val,name);
+			WriteVal(val.ToString("R",System.Globalization.CultureInfo.InvariantCulture),name,WritingRefType==val.GetType()?null:val.GetType());
 		}
 		 
 				
 		protected override void WriteSingle(float val, string name) 
 		{
-			WriteParsableFromToString(val,name);
+			WriteVal(val.ToString("R",System.Globalization.CultureInfo.InvariantCulture),name,WritingRefType==val.GetType()?null:val.GetType());
 		}
 		 
 				
@@ -315,7 +322,10 @@ namespace DalvaLor.IO.SerializationUtils
 		#endregion
 		private void WriteParsableFromToString(object val,string name)
 		{
-			WriteVal(val.ToString(),name,WritingRefType==val.GetType()?null:val.GetType());
+			// Numbers are written in the invariant culture, in which they are read back.
+			IFormattable formattable=val as IFormattable;
+			string text=formattable!=null?formattable.ToString(null,System.Globalization.CultureInfo.InvariantCulture):val.ToString();
+			WriteVal(text,name,WritingRefType==val.GetType()?null:val.GetType());
 		}
 		private void WriteVal(string val,string name,Type type)
 		{
@@ -425,6 +435,9 @@ namespace DalvaLor.IO.SerializationUtils
 			{
 				Assembly assembly=Assembly.LoadWithPartialName(assemblyName);
 				retVal=assembly.GetType(typeName,true);
+				// Only types that can have been serialized are made, never any type the input names.
+				if (!retVal.IsSerializable)
+					throw new SerializationException("Type "+typeName+" is not serializable");
 			}
 			return retVal;
 		}	
@@ -462,6 +475,10 @@ namespace DalvaLor.IO.SerializationUtils
                     //create the object with its constructor
                     ConstructorInfo ci = type.GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public,null,
 						new Type[]{typeof(SerializationInfo),typeof(StreamingContext)},null);
+                    // Registered before its members are read, so a member referring back gets
+                    // this object; the constructor then runs on it.
+                    o = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+                    table[id] = o;
 					IFormatterConverter cv=new FormatterConverter();
 					SerializationInfo info=new SerializationInfo(type,cv);
                     int hashtableVersion=0;
@@ -478,7 +495,7 @@ namespace DalvaLor.IO.SerializationUtils
                             info.AddValue(child.Name, value);
                         }
                     }
-                    o = ci.Invoke(new object[] { info, Context });
+                    ci.Invoke(o, new object[] { info, Context });
                     if (type == typeof(Hashtable))
                     {
                         versions[o] = hashtableVersion;
@@ -611,26 +628,32 @@ namespace DalvaLor.IO.SerializationUtils
 			}
 			if (type==typeof(string))
 			{
-				return element.FirstChild.InnerText;
+				// An empty string leaves the element without a child.
+				return element.InnerText;
 			}
 			if (type.IsEnum)
 			{
 				string name=element.FirstChild.InnerText;
 				return Enum.Parse(type,name);
 			}
-			if (type.IsPrimitive)
+			if (type.IsPrimitive || type==typeof(decimal))
 			{
 				string s=element.FirstChild.InnerText;
+				// Numbers are read in the invariant culture they were written in.
+				MethodInfo cultureParse=type.GetMethod("Parse",BindingFlags.Public | BindingFlags.Static,null,new Type[]{typeof(string),typeof(IFormatProvider)},null);
+				if (cultureParse!=null)
+					return cultureParse.Invoke(null,new object[]{s,System.Globalization.CultureInfo.InvariantCulture});
 				MethodInfo methodInfo=type.GetMethod("Parse",BindingFlags.Public | BindingFlags.Static,null,new Type[]{typeof(string)},null);
 				return methodInfo.Invoke(null,new object[]{s});
 			}
 			if (type==typeof(string))
 			{
-				return element.FirstChild.InnerText;
+				// An empty string leaves the element without a child.
+				return element.InnerText;
 			}
 			if (type==typeof(DateTime))
 			{
-				return DateTime.ParseExact(element.FirstChild.InnerText,"s",System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat);
+				return DateTime.Parse(element.FirstChild.InnerText,System.Globalization.CultureInfo.InvariantCulture,System.Globalization.DateTimeStyles.RoundtripKind);
 			}
 			if (type==typeof(TimeSpan))
 			{

@@ -235,11 +235,10 @@ namespace DalvaLor.Misc.Utilities
 				if (nextIsArg)
 					Syntax("Switch "+(char)switches[symbolicExpectingArg]+" expects an argument");
 
-				// Only mandatory switch arguments are checked here; a missing mandatory positional
-				// is not reported.
+				// Mandatory switch arguments and mandatory positionals must both be given.
 				foreach (string symbolic in types.Keys)
 				{
-					if ((ArgType)types[symbolic] != ArgType.MandatorySwitchArg)
+					if ((ArgType)types[symbolic] != ArgType.MandatorySwitchArg && (ArgType)types[symbolic] != ArgType.MandatoryPosArg)
 						continue;
 					if (!argVals.ContainsKey(symbolic))
 						Syntax("Missing mandatory argument: "+symbolic);
@@ -335,8 +334,8 @@ namespace DalvaLor.Misc.Utilities
 			string expConsumingPositionals = "";
 			
 			// Entries come out in hashtable order, so usage help order is not the declaration
-			// order.
-			foreach (string symbolic in descriptions.Keys)
+			// order. The types table keeps each symbolic's case, which the descriptions lose.
+			foreach (string symbolic in types.Keys)
 			{
 				ArgType type = (ArgType)types[symbolic];
 				switch (type)

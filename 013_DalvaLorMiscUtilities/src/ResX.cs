@@ -165,7 +165,9 @@ namespace DalvaLor.Misc.Utilities {
 		{
 			if(conf == null)
 			{
-				conf = new Hashtable();
+				// Filled aside and kept only once read, so a failed read is tried again and never
+				// leaves an empty set for the next write to save.
+				Hashtable readConf = new Hashtable();
 
 				try
 				{
@@ -186,9 +188,9 @@ namespace DalvaLor.Misc.Utilities {
 								{
 									object value = Serialize.DeserialiseBinary(ide.Value as byte[]);
 									if(value is string && (string)value == dontWantEmptyString)
-										conf[ide.Key] = null;
+										readConf[ide.Key] = null;
 									else
-										conf[ide.Key] = value;
+										readConf[ide.Key] = value;
 								}
 								catch(Exception e)
 								{
@@ -196,15 +198,19 @@ namespace DalvaLor.Misc.Utilities {
 								}
 							}
 							else
-								conf[ide.Key] = ide.Value;
+								readConf[ide.Key] = ide.Value;
 						}
 					}
 	
 					fs.Close();
 					reader.Close();
+					conf = readConf;
 				}
-				catch(FileNotFoundException) {} 
-				//ignore a non-existent file	
+				catch(FileNotFoundException)
+				{
+					//ignore a non-existent file
+					conf = readConf;
+				}
 			}
 		}
 		
@@ -255,8 +261,10 @@ namespace DalvaLor.Misc.Utilities {
 			string tmpFileName = fileName + ".tmpresx";
 
 
+			// Both stores write a temporary file first, so a value that cannot be serialised
+			// leaves the saved settings as they were.
 			FileStream fs = useIsoStore ?
-				new IsolatedStorageFileStream(fileName, FileMode.Create, isoStore) :
+				new IsolatedStorageFileStream(tmpFileName, FileMode.Create, isoStore) :
 				new FileStream(tmpFileName, FileMode.Create);		
 	
 			StreamWriter sw = new StreamWriter(fs);
@@ -264,31 +272,43 @@ namespace DalvaLor.Misc.Utilities {
 	
 			ResXResourceWriter writer = new ResXResourceWriter(sw);	
 	
-			IDictionaryEnumerator ide = conf.GetEnumerator();
-			while(ide.MoveNext())
+			try
 			{
-				object val = ide.Value;
-				
-				if(val == null)
-					val = dontWantEmptyString;
-				
-				writer.AddResource(ide.Key as string, Serialize.SerialiseBinary(val));
-			}
+				IDictionaryEnumerator ide = conf.GetEnumerator();
+				while(ide.MoveNext())
+				{
+					object val = ide.Value;
+					
+					if(val == null)
+						val = dontWantEmptyString;
+					
+					writer.AddResource(ide.Key as string, Serialize.SerialiseBinary(val));
+				}
 
-			if(conf.Count == 0)
-				writer.AddResource(dontWantEmptyString, dontWantEmptyString);
+				if(conf.Count == 0)
+					writer.AddResource(dontWantEmptyString, dontWantEmptyString);
 //	ugly hack to store an empty hash table, because resx won't work
 	
-			writer.Generate();
-			writer.Close();
+				writer.Generate();
+			}
+			finally
+			{
+				writer.Close();
 	
-			fs.Close();
+				fs.Close();
+			}
 
 			if(!useIsoStore)
 			{
 				if(File.Exists(fileName))
 					File.Delete(fileName);
 				File.Move(tmpFileName, fileName);
+			}
+			else
+			{
+				if(isoStore.FileExists(fileName))
+					isoStore.DeleteFile(fileName);
+				isoStore.MoveFile(tmpFileName, fileName);
 			}
 		}
 	}
