@@ -49,6 +49,9 @@ namespace DalvaLor.Collections {
 				return xcompare.CompareTo(ycompare);
 			if (ycompare!=null) 
 				return -ycompare.CompareTo(xcompare);
+			// A null value sorts first, as CompareTo puts it; two nulls are equal.
+			if (xvalue==null || yvalue==null)
+				return (xvalue==null ? 0 : 1) - (yvalue==null ? 0 : 1);
 			return xvalue.ToString().CompareTo(yvalue.ToString());
 		}
 	}

@@ -27,10 +27,12 @@ namespace DalvaLor.Collections {
 			protected ArrayList items;
 			protected int currentItem;
 			internal IterIsolateEnumerator(IEnumerator enumerator) {
-				// The list of another isolating enumerator is shared rather than copied again.
+				// The list of a plain isolating enumerator is copied rather than read again. One
+				// that reverses, shuffles, sorts or cuts its list is read through MoveNext and
+				// Current, so its order is kept.
 				IterIsolateEnumerator moved = enumerator as IterIsolateEnumerator;
-				if(moved != null) {
-					items = moved.items;
+				if(moved != null && moved.GetType() == typeof(IterIsolateEnumerator)) {
+					items = new ArrayList(moved.items);
 				} else {
 					this.items = new ArrayList();
 					while (enumerator.MoveNext()) {

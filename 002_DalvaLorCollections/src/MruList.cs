@@ -58,10 +58,16 @@ namespace DalvaLor.Collections {
 		}
 
 		/// <summary>
-		/// Takes no lock, unlike the other public members.
+		/// Takes the reader lock, so a concurrent Add, MarkUsed or Remove cannot change the tree
+		/// mid-lookup.
 		/// </summary>
 		public object Find(object equalTo) {
-			return objectsToSeqMap.FindKey(equalTo);
+			rwLock.AcquireReaderLock(-1);
+			try {
+				return objectsToSeqMap.FindKey(equalTo);
+			} finally {
+				rwLock.ReleaseReaderLock();
+			}
 		}
 
 		public void MarkUsed(object obj) {

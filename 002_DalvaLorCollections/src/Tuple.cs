@@ -50,7 +50,8 @@ namespace DalvaLor.Collections
 				{
 					first = false;
 				}
-				strbld.Append(obj.ToString());
+				// A null element appends nothing.
+				strbld.Append(obj);
 			}
 			strbld.Append("]");
 			return strbld.ToString();
@@ -74,7 +75,7 @@ namespace DalvaLor.Collections
 			hash = 1;
 			foreach(object obj in objects)
 			{
-				int objHash = obj.GetHashCode();
+				int objHash = obj == null ? 0 : obj.GetHashCode();
 				hash *= objHash;
 				hash += objHash;
 			}
@@ -100,7 +101,7 @@ namespace DalvaLor.Collections
 			}
 			for(int i = 0; i < objects.Length; i++)
 			{
-				if (! objects[i].Equals(thatTuple.objects[i]))
+				if (! object.Equals(objects[i], thatTuple.objects[i]))
 					// not equal
 				{
 					return false;

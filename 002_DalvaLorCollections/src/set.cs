@@ -178,7 +178,12 @@ namespace DalvaLor.Collections {
         /// </summary>
         /// <returns>the hash code</returns>
         public override int GetHashCode() {
-            return hash.GetHashCode();
+            // Built from the items, in any order, so equal sets get equal hash codes.
+            int itemsHash = 0;
+            foreach(object o in hash.Keys) {
+                itemsHash ^= o.GetHashCode();
+            }
+            return itemsHash;
         }
 
         /// <summary>

@@ -63,9 +63,11 @@ namespace DalvaLor.Drawing.PixelUtils {
             BitmapData aBd = a.LockBits( aRect, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 
             int[] aData = new int[aRect.Width * aRect.Height];
-            // Copies Width*Height ints straight from Scan0 with no per-row stride handling; this
-            // is contiguous only because a 32bpp stride equals Width*4.
-            Marshal.Copy(aBd.Scan0, aData, 0, aData.Length);
+            // Copied a row at a time: the stride is the whole bitmap's row when the bitmap is
+            // already 32bpp ARGB, so a narrower rectangle's rows are not contiguous.
+            for (int row = 0; row < aRect.Height; row++) {
+                Marshal.Copy(new IntPtr(aBd.Scan0.ToInt64() + (long)row * aBd.Stride), aData, row * aRect.Width, aRect.Width);
+            }
 
             a.UnlockBits(aBd);
             return aData;
@@ -90,8 +92,11 @@ namespace DalvaLor.Drawing.PixelUtils {
 
             // WriteOnly skips the read, so the returned array is all zeros rather than the image
             // contents.
+            // Read a row at a time, following the stride as PixData does.
             if ( lockMode != ImageLockMode.WriteOnly ) {
-                Marshal.Copy(aBd.Scan0, aData, 0, aData.Length);
+                for (int row = 0; row < aRect.Height; row++) {
+                    Marshal.Copy(new IntPtr(aBd.Scan0.ToInt64() + (long)row * aBd.Stride), aData, row * aRect.Width, aRect.Width);
+                }
             }
 
             // ReadOnly unlocks at once and sets aBd to null, so it must not be passed to
@@ -115,13 +120,15 @@ namespace DalvaLor.Drawing.PixelUtils {
         /// </summary>
         public static byte[] LockPixData8bpp(Bitmap a, Rectangle aRect, ImageLockMode lockMode, out BitmapData aBd) {
             // 8bpp rows are padded to a multiple of four bytes, so for widths not divisible by 4
-            // the stride exceeds Width and this flat copy does not line up with image rows.
+            // the stride exceeds Width; rows are copied one at a time to line up.
             aBd = a.LockBits( aRect, lockMode, PixelFormat.Format8bppIndexed);
 
             byte[] aData = new byte[aRect.Width * aRect.Height];
 
             if ( lockMode != ImageLockMode.WriteOnly ) {
-                Marshal.Copy(aBd.Scan0, aData, 0, aData.Length);
+                for (int row = 0; row < aRect.Height; row++) {
+                    Marshal.Copy(new IntPtr(aBd.Scan0.ToInt64() + (long)row * aBd.Stride), aData, row * aRect.Width, aRect.Width);
+                }
             }
 
             if (lockMode == ImageLockMode.ReadOnly ) {
@@ -161,9 +168,11 @@ namespace DalvaLor.Drawing.PixelUtils {
         /// Unlocks the data array back to the image.
         /// </summary>
         public static void UnlockPixData(Bitmap a, int[] aData, BitmapData aBd) {
-            // aData must hold the same pixel count and format that was locked; the copy writes
-            // aData.Length elements at Scan0.
-            Marshal.Copy(aData, 0, aBd.Scan0, aData.Length);
+            // aData must hold the same pixel count and format that was locked; it is written back
+            // a row of the locked width at a time, following the stride.
+            for (int row = 0; row < aBd.Height; row++) {
+                Marshal.Copy(aData, row * aBd.Width, new IntPtr(aBd.Scan0.ToInt64() + (long)row * aBd.Stride), aBd.Width);
+            }
             a.UnlockBits(aBd);
         }
 
@@ -171,7 +180,9 @@ namespace DalvaLor.Drawing.PixelUtils {
         /// Unlocks the data array back to the image.
         /// </summary>
         public static void UnlockPixData8bpp(Bitmap a, byte[] aData, BitmapData aBd) {
-            Marshal.Copy(aData, 0, aBd.Scan0, aData.Length);
+            for (int row = 0; row < aBd.Height; row++) {
+                Marshal.Copy(aData, row * aBd.Width, new IntPtr(aBd.Scan0.ToInt64() + (long)row * aBd.Stride), aBd.Width);
+            }
             a.UnlockBits(aBd);
         }
 

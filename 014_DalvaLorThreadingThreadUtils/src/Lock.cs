@@ -49,11 +49,24 @@ namespace DalvaLor.Threading.ThreadUtils
 		/// </summary>
 		static Hashtable threadsWaiting = Hashtable.Synchronized(new Hashtable());
 		/// <summary>
-		/// Keys use the locked object's Equals and GetHashCode, so two objects that compare equal
-		/// share one entry.
+		/// Keys are the locked objects themselves, as Monitor sees them: two distinct objects that
+		/// compare equal, such as equal strings, have entries of their own.
 		/// </summary>
-		static Hashtable ownersOfObjects = Hashtable.Synchronized(new Hashtable());
-		static Hashtable locksForObjects = Hashtable.Synchronized(new Hashtable());
+		static Hashtable ownersOfObjects = Hashtable.Synchronized(new Hashtable(new ReferenceComparer()));
+		static Hashtable locksForObjects = Hashtable.Synchronized(new Hashtable(new ReferenceComparer()));
+
+		private class ReferenceComparer : IEqualityComparer
+		{
+			public new bool Equals(object x, object y)
+			{
+				return object.ReferenceEquals(x, y);
+			}
+
+			public int GetHashCode(object obj)
+			{
+				return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(obj);
+			}
+		}
 
 		/// <summary>
 		/// Mark a lock on an object -- this will block until any locks on that object are released
@@ -140,8 +153,19 @@ namespace DalvaLor.Threading.ThreadUtils
 			{
 				threadsWaiting[thread] = lockedObj;
 				// This runs before Monitor.Enter, so a detected cycle throws without taking the
-				// object.
-				if (DetectDeadlock) CheckForDeadlock(thread);
+				// object, and the thread no longer counts as waiting.
+				if (DetectDeadlock)
+				{
+					try
+					{
+						CheckForDeadlock(thread);
+					}
+					catch
+					{
+						threadsWaiting.Remove(thread);
+						throw;
+					}
+				}
 			}			
 
 			// Actually wait to acquire it
@@ -254,8 +278,9 @@ namespace DalvaLor.Threading.ThreadUtils
 					Thread owner = ownersOfObjects[obj] as Thread;
 					Lock l = locksForObjects[obj] as Lock;
 
+					// The object may not be owned yet, so it has no owner or Lock to describe.
 					log.Debug("Thread {0} is waiting for lock {1}, which is held by thread {2}", 
-						ThreadDesc(thread), l.Description, ThreadDesc(owner));					
+						ThreadDesc(thread), l == null ? obj.ToString() : l.Description, owner == null ? "none" : ThreadDesc(owner));					
 				}
 
 				log.Debug("--");

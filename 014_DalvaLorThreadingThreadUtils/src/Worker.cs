@@ -223,8 +223,9 @@ namespace DalvaLor.Threading.ThreadUtils
 		public void Pause()
 		{
 			log.Debug("{0} has been paused", this.Name);
-			// Pause calls nest. Two Pause calls need two Resume calls before work continues.
-			this.paused++;
+			// Pause calls nest. Two Pause calls need two Resume calls before work continues. The
+			// count changes atomically, so calls from several threads are all counted.
+			System.Threading.Interlocked.Increment(ref this.paused);
 		}
 
 		public void Resume()
@@ -232,7 +233,7 @@ namespace DalvaLor.Threading.ThreadUtils
 			log.Debug("{0} has been resumed", this.Name);
 			// The thread is woken only when the count goes back to zero. A Resume with no matching
 			// Pause makes the count negative, and Paused then stays true.
-			if(--this.paused == 0)
+			if(System.Threading.Interlocked.Decrement(ref this.paused) == 0)
 				workQueueEvent.Set();
 		}
 
