@@ -381,7 +381,9 @@ namespace DalvaLor.IO.SerializationUtils
 						
 						FieldInfo fInfo=typeof(Hashtable).GetField("version",BindingFlags.NonPublic | BindingFlags.Instance);
 						int objVersion=(int)versions[obj];
-						fInfo.SetValue(obj,objVersion);
+						// A runtime that names the field otherwise (Mono) restores the version itself.
+						if (fInfo!=null)
+							fInfo.SetValue(obj,objVersion);
 					}
 				}
 			}

@@ -290,11 +290,10 @@ namespace DalvaLor.Misc.Utilities {
 //	ugly hack to store an empty hash table, because resx won't work
 	
 				writer.Generate();
+				writer.Close();
 			}
 			finally
 			{
-				writer.Close();
-	
 				fs.Close();
 			}
 

@@ -257,7 +257,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 
 		private void removeStateButton_Click(object sender, System.EventArgs e)
 		{
-			if (this.tabControl.SelectedTab != null && ConfirmDialog.Show("Are you sure you want to remove this state?", "removeState"))
+			if (this.tabControl.TabCount > 0 && ConfirmDialog.Show("Are you sure you want to remove this state?", "removeState"))
 			{
 				AllSettings.Instance.RemoveState(CurrentState);
 				RefreshStates();
