@@ -10,6 +10,8 @@ using DalvaLor.Apps.ButtonIt;
 using DalvaLor.Apps.ButtonIt.Controls;
 using DalvaLor.Apps.ButtonIt.Dialogs;
 using DalvaLor.Apps.ButtonIt.ProjectClasses;
+using DalvaLor.Apps.ButtonIt.StyleProperties;
+using DalvaLor.Apps.ButtonIt.Styles;
 using ListOfImages = DalvaLor.GUI.GenericControls.Controls.ListOfImages;
 using ImageButton = DalvaLor.GUI.GenericControls.Controls.ImageButton;
 using Presets = DalvaLor.GUI.GenericControls.Controls.Presets;
@@ -144,6 +146,13 @@ namespace ButtonIt.Tests {
 			Assert.IsFalse(TheProgram.Menu("Undo").Enabled);
 			Assert.IsFalse(TheProgram.Menu("Redo").Enabled);
 
+			string broken = Path.Combine(TheProgram.WorkDir, "broken.btn");
+			File.WriteAllText(broken, "not a project");
+			Assert.Throws(typeof(TargetInvocationException), delegate {
+				typeof(StdApplication).GetMethod("OpenFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form.App, new object[] { broken });
+			});
+			Assert.AreEqual(file, typeof(StdApplication).GetField("fileName", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form.App), "Save still writes the open document's own file");
+
 			TheProgram.AddButton("Contact");
 			DialogAnswerer.Answer("Yes");        // "You have unsaved changes…"
 			TheProgram.Menu("New").PerformClick();
@@ -177,6 +186,63 @@ namespace ButtonIt.Tests {
 
 			TheProgram.Undo();
 			Assert.AreEqual(centred, AllSettings.Instance.GetButtonGroup("Default").Centred);
+		}
+
+		[Test]
+		public void RemovingAGroupRemovesItsOwnPlacedButtons() {
+			Form1 form = TheProgram.Form;
+			ButtonGroup home = AllSettings.Instance.GetButtonGroup("Default");
+			ButtonInstance kept = form.LayoutControl.AddInstance(TheProgram.AddButton("Home"), new Point(5, 5));
+			form.App.ExecuteCommand(new DalvaLor.Apps.ButtonIt.Commands.AddGroupCommand("Shop"));
+			TheProgram.AddButton("Cart");
+			ButtonGroup shop = AllSettings.Instance.GetButtonGroup("Shop");
+			form.LayoutControl.AddInstance((ButtonSpec) shop.Buttons[0], new Point(5, 50));
+			form.CurrentGroup = AllSettings.Instance.GetButtonGroup("Default");
+
+			form.App.ExecuteCommand(new DalvaLor.Apps.ButtonIt.Commands.RemoveGroupCommand("Shop"));
+
+			Assert.IsNull(AllSettings.Instance.GetButtonGroup("Shop"));
+			Assert.IsNotNull(AllSettings.Instance.GetButtonInstance(kept.Id));
+			foreach (ButtonInstance instance in AllSettings.Instance.ButtonInstances) {
+				Assert.IsFalse(shop.Buttons.Contains(instance.Spec), "no button of the removed group is left placed");
+			}
+			Assert.IsNull(new ButtonInstanceCollection().Spec);
+		}
+
+		[Test]
+		public void StatesAndLayoutBearUseBeforeTheyHoldAnything() {
+			ArbitraryBindingsControl states = new ArbitraryBindingsControl();
+			DialogAnswerer.Answer("Yes");        // "Are you sure you want to remove this state?", if asked
+			try {
+				typeof(ArbitraryBindingsControl).GetMethod("removeStateButton_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(states, new object[] { null, EventArgs.Empty });
+			} finally {
+				DialogAnswerer.Forget();
+			}
+
+			TheProgram.Mouse(new LayoutControl(), "MouseMove", new MouseEventArgs(MouseButtons.None, 0, 10, 10, 0));
+		}
+
+		[Test]
+		public void StylePiecesRenderFromTheirPlainSettings() {
+			string texture = Path.Combine(Path.GetTempPath(), "buttonit-" + Guid.NewGuid() + ".png");
+			new Bitmap(8, 8).Save(texture);
+			BrushFactory fill = new BrushFactory();
+			fill.Texture = new ImageFromDisk(texture);
+			Assert.IsNotNull(fill.GetBrush(new Size(20, 10)), "a new factory draws its texture at full size");
+			Assert.IsNotNull(fill.GetBrush(Rectangle.Empty));
+			File.Delete(texture);
+
+			Bitmap canvas = new Bitmap(30, 30);
+			System.Drawing.Drawing2D.GraphicsPath content = new System.Drawing.Drawing2D.GraphicsPath();
+			content.AddRectangle(new Rectangle(10, 10, 10, 10));
+			new DropShadowRenderer().PreRender(Graphics.FromImage(canvas), content);
+			Assert.AreEqual(0, canvas.GetPixel(11, 11).A, "no shadow under the content itself");
+			Assert.Greater(canvas.GetPixel(21, 21).A, 0);
+
+			ShapeStyle shape = new ShapeStyle();
+			shape.ScaleBevel = true;
+			shape.BevelWidth = 100;
+			Assert.IsNotNull(shape.MakeBumpMap(new Bitmap(10, 10)));
 		}
 
 		private static ButtonInstance[] PlaceTwo(LayoutControl layout) {
@@ -358,8 +424,10 @@ namespace ButtonIt.Tests {
 
 			// The program started again finds the preset on disk; Delete removes it from the list.
 			Presets restarted = new Presets();
+			restarted.Presetable = ((Presets) TheProgram.Find(form, "buttonSetPresets")).Presetable;
 			restarted.Presetable = ((Presets) presets).Presetable;
 			ComboBox restartedList = (ComboBox) TheProgram.Find(restarted, "loadComboBox");
+			CollectionAssert.Contains(restartedList.Items, "Plain", "the list is read again for another object");
 			restartedList.SelectedItem = "Plain";
 			DialogAnswerer.Answer("Yes");        // "Really delete preset 'Plain'?"
 			((Button) TheProgram.Find(restarted, "deleteButton")).PerformClick();

@@ -23,6 +23,13 @@ namespace ButtonIt.Tests {
 			timer.Start();
 		}
 
+		/// <summary>
+		/// Drops the answers no window asked for.
+		/// </summary>
+		public static void Forget() {
+			answers.Clear();
+		}
+
 		private static void timer_Tick(object sender, EventArgs e) {
 			if (answers.Count == 0) {
 				timer.Stop();

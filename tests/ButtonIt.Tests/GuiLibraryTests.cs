@@ -1,14 +1,33 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using DalvaLor.GUI.ColourControls;
 using DalvaLor.GUI.FontControls;
+using DalvaLor.GUI.GenericControls.Controls;
 using DalvaLor.GUI.GenericControls.Dialogs;
+using DalvaLor.GUI.RadControls;
 using NUnit.Framework;
 
 namespace ButtonIt.Tests {
+	/// <summary>
+	/// A text box that notes when the displayer asks it to validate.
+	/// </summary>
+	public class ValidatedTextBox : TextBox, ControlDisplayer.IValidatable {
+		public bool Validated;
+		public void ValidateAndUpdate() {
+			Validated = true;
+		}
+	}
+
+	public class EditableListUnderTest : EditableList {
+		public ListBox List {
+			get { return (ListBox) Controls[1]; }
+		}
+	}
+
 	[TestFixture, Apartment(System.Threading.ApartmentState.STA)]
 	public class GuiLibraryTests {
 		[Test]
@@ -69,6 +88,119 @@ namespace ButtonIt.Tests {
 			Assert.Less(right.G, 60);
 			Assert.Greater(below.G, 200);
 			form.Close();
+		}
+
+		[Test]
+		public void ColourPickerKeepsTheAlphaItIsGivenAndTyped() {
+			ColourPicker picker = new ColourPicker();
+			Form form = new Form();
+			form.Controls.Add(picker);
+			form.Show();
+			int alphaSeen = -1;
+			picker.ColourChanged += delegate { alphaSeen = picker.Colour.A; };
+
+			picker.Colour = Color.FromArgb(100, 10, 20, 30);
+			Assert.AreEqual(100, alphaSeen, "listeners see the new alpha");
+
+			TextBox hex = (TextBox) Field(picker, "webColorTextBox");
+			hex.Text = "";
+			Invoke(picker, "webColorTextBox_KeyPress", hex, new KeyPressEventArgs('f'));
+			Assert.AreEqual(100, picker.Colour.A, "typing a colour keeps the transparency");
+
+			GroupBox saved = (GroupBox) Field(picker, "savedGroupBox");
+			Control swatch = saved.Controls[0];
+			picker.Width += 30;
+			Assert.IsTrue(swatch.IsDisposed, "swatches built again are disposed");
+			form.Close();
+		}
+
+		[Test]
+		public void GenericControlsLayOutAndWireWhatTheyAreGiven() {
+			ControlGrid grid = new ControlGrid();
+			grid.NumColumns = 4;
+			grid.AddRow(new Control[] { new Label(), new Label(), new Label(), new Label() });
+
+			CollectionMaintainer maintainer = new CollectionMaintainer();
+			maintainer.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+			maintainer.AutoSize = false;
+			Assert.AreEqual(AnchorStyles.Top | AnchorStyles.Right, maintainer.Anchor);
+
+			OkCancel okCancel = new OkCancel();
+			okCancel.HasCancel = false;
+			Form form = new Form();
+			form.Controls.Add(okCancel);
+			form.Show();
+			Assert.IsNull(form.CancelButton, "no hidden cancel button answers Escape");
+			form.Close();
+
+			Graph graph = new Graph();
+			graph.Size = new Size(200, 100);
+			graph.AddDatum(1);
+			graph.AddDatum(3);
+			graph.Smoothing = 8;
+			TheProgram.Mouse(graph, "MouseUp", new MouseEventArgs(MouseButtons.Right, 1, 50, 50, 0));
+			Bitmap plot = new Bitmap(200, 100);
+			typeof(Graph).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(graph, new object[] { new PaintEventArgs(Graphics.FromImage(plot), new Rectangle(0, 0, 200, 100)) });
+
+			string folder = Path.Combine(Path.GetTempPath(), "buttonit-" + Guid.NewGuid());
+			Directory.CreateDirectory(folder);
+			FolderBrowser browser = new FolderBrowser();
+			form = new Form();
+			form.Controls.Add(browser);
+			form.Show();
+			browser.SelectDirectory(folder + Path.DirectorySeparatorChar);
+			Assert.AreEqual(folder + Path.DirectorySeparatorChar, browser.SelectedDirectory, "a folder given with a trailing separator is found");
+			form.Close();
+			Directory.Delete(folder);
+
+			Logger logger = new Logger();
+			form = new Form();
+			form.Controls.Add(logger);
+			form.Show();
+			logger.Log("Saved {0}", "Home.png");
+			logger.Log("Saved {0}", "About.png");
+			TextBox box = (TextBox) Field(logger, "textBox");
+			Assert.AreEqual(box.Text.Length, box.SelectionStart, "the log still scrolls to its newest line");
+			form.Close();
+		}
+
+		[Test]
+		public void ListsAndDialogsWorkOnTheChosenItem() {
+			ChooserDialog chooser = new ChooserDialog();
+			Labelled home = new Labelled("Home");
+			chooser.Items.Add(new Labelled("About"));
+			chooser.Items.Add(home);
+			((ComboBox) Field(chooser, "comboBox")).SelectedIndex = 1;
+			Assert.AreSame(home, chooser.Selected);
+
+			EditableListUnderTest list = new EditableListUnderTest();
+			list.List.Items.Add("Home");
+			DialogAnswerer.Forget();
+			DialogAnswerer.Answer("Yes");        // "Are you sure…?", unless it was told not to ask again
+			try {
+				Invoke(list, "removeButton_Click", null, EventArgs.Empty);
+			} finally {
+				DialogAnswerer.Forget();
+			}
+			Assert.AreEqual(0, list.Removed.Count, "nothing selected, nothing removed");
+
+			ValidatedTextBox name = new ValidatedTextBox();
+			DialogAnswerer.Answer("OK");
+			ControlDisplayer.Show(name, "Name", "Button name:");
+			Assert.IsTrue(name.Validated, "the input behind the label is validated");
+		}
+
+		private static object Field(object o, string name) {
+			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+		}
+
+		private static void Invoke(object o, string method, object sender, EventArgs e) {
+			Type type = o.GetType();
+			while (type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance) == null) {
+				type = type.BaseType;
+			}
+			type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { sender, e });
 		}
 
 		private static void Click(Control c, int x, int y) {

@@ -30,6 +30,42 @@ namespace ButtonIt.Tests {
 		}
 	}
 
+	[Serializable]
+	public class Part {
+		private int size;
+		public int Size { get { return size; } set { size = value; } }
+	}
+
+	[Serializable]
+	public class RoundPart : Part {
+	}
+
+	[Serializable]
+	public class SquarePart : Part {
+	}
+
+	/// <summary>
+	/// A style-like object with recursable parts and lists, as variations diff them.
+	/// </summary>
+	[Serializable]
+	public class PartsSample {
+		private Part first = new RoundPart();
+		private Part second = new RoundPart();
+		private ArrayList numbers = new ArrayList();
+		private ArrayList names = new ArrayList();
+		private ArrayList parts = new ArrayList();
+		private ArrayList extra;
+		private object tag;
+
+		[DiffRecursable] public Part First { get { return first; } set { first = value; } }
+		[DiffRecursable] public Part Second { get { return second; } set { second = value; } }
+		[DiffRecursable] public ArrayList Numbers { get { return numbers; } set { numbers = value; } }
+		[DiffRecursable] public ArrayList Names { get { return names; } set { names = value; } }
+		[DiffRecursable] public ArrayList Parts { get { return parts; } set { parts = value; } }
+		[DiffRecursable] public ArrayList Extra { get { return extra; } set { extra = value; } }
+		public object Tag { get { return tag; } set { tag = value; } }
+	}
+
 	public class RenameCommand : DiffUndoCommand {
 		private string newTitle;
 		public RenameCommand(string newTitle) : base("Rename") {
@@ -79,6 +115,40 @@ namespace ButtonIt.Tests {
 			Assert.AreEqual("Contact", result.Title);
 			Assert.AreEqual(140, result.Width);
 			Assert.AreEqual("Home", original.Title);
+		}
+
+		[Test]
+		public void PropertyDiffKeepsListValuesNullsAndEachTypeChange() {
+			PartsSample original = new PartsSample();
+			original.Numbers.Add(1);
+			original.Numbers.Add(2);
+			original.Names.Add(null);
+			original.Names.Add("About");
+			original.Tag = "Home";
+			PartsSample modified = (PartsSample)ObjUtils.DeepCopy(original);
+			modified.Numbers[1] = 3;
+			modified.Names[0] = "Links";
+			modified.Tag = null;
+			modified.Extra = new ArrayList(new object[] { 7 });
+			modified.First = new SquarePart();
+			modified.First.Size = 5;
+			modified.Second = new SquarePart();
+			modified.Second.Size = 9;
+			modified.Parts.Add(new RoundPart());
+
+			Differ.DiffNode diff = Differ.PropertyDiff(original, modified);
+			PartsSample result = (PartsSample)Differ.ApplyDiff(diff, original);
+			PartsSample other = (PartsSample)Differ.ApplyDiff(diff, original);
+
+			Assert.AreEqual(new object[] { 1, 3 }, result.Numbers.ToArray());
+			Assert.AreEqual(new object[] { "Links", "About" }, result.Names.ToArray());
+			Assert.IsNull(result.Tag);
+			Assert.AreEqual(new object[] { 7 }, result.Extra.ToArray());
+			Assert.IsInstanceOf(typeof(SquarePart), result.First);
+			Assert.AreEqual(5, result.First.Size);
+			Assert.AreEqual(9, result.Second.Size);
+			Assert.AreNotSame(modified.Parts[0], result.Parts[0]);
+			Assert.AreNotSame(result.Parts[0], other.Parts[0]);
 		}
 
 		[Test]

@@ -102,6 +102,24 @@ namespace ButtonIt.Tests {
 		}
 
 		[Test]
+		public void CollectionEditorRaisesChangingBeforeAnItemEdit() {
+			CollectionEditor editor = new CollectionEditor();
+			editor.EditedType = typeof(Sheet);
+			Sheet sheet = new Sheet();
+			editor.Collection = new ArrayList(new object[] { sheet });
+			ArrayList events = new ArrayList();
+			editor.PropertyChanging += delegate { events.Add("changing, tiled " + sheet.Tiled); };
+			editor.PropertyChanged += delegate { events.Add("changed, tiled " + sheet.Tiled); };
+			editor.Show();
+			PropertyLayout layout = (PropertyLayout) typeof(CollectionEditor).GetField("propertyLayout", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor);
+
+			((CheckBox) Row(layout, "Tiled")).Checked = true;
+
+			Assert.AreEqual(new object[] { "changing, tiled False", "changed, tiled True" }, events.ToArray());
+			editor.Close();
+		}
+
+		[Test]
 		public void EditUsingDialogCancelGivesBackTheUnchangedOriginal() {
 			Sheet sheet = new Sheet();
 			DialogAnswerer.Answer("Cancel");
