@@ -172,6 +172,7 @@ namespace ButtonIt.Tests {
 			chooser.Items.Add(new Labelled("About"));
 			chooser.Items.Add(home);
 			((ComboBox) Field(chooser, "comboBox")).SelectedIndex = 1;
+			Invoke(chooser, "comboBox_TextChanged", null, EventArgs.Empty);        // after the selection, as on Windows
 			Assert.AreSame(home, chooser.Selected);
 
 			EditableListUnderTest list = new EditableListUnderTest();
