@@ -58,19 +58,9 @@ namespace DalvaLor.Drawing.PixelUtils {
         /// Returns an int array containing a pixel for each int, limited to the specified Rectangle.
         /// </summary>
         public static int[] PixData(Bitmap a, Rectangle aRect) {
-            // Locking as 32bpp ARGB converts from any source format, so each int is one pixel
-            // regardless of how the bitmap is stored.
-            BitmapData aBd = a.LockBits( aRect, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-
-            int[] aData = new int[aRect.Width * aRect.Height];
-            // Copied a row at a time: the stride is the whole bitmap's row when the bitmap is
-            // already 32bpp ARGB, so a narrower rectangle's rows are not contiguous.
-            for (int row = 0; row < aRect.Height; row++) {
-                Marshal.Copy(new IntPtr(aBd.Scan0.ToInt64() + (long)row * aBd.Stride), aData, row * aRect.Width, aRect.Width);
-            }
-
-            a.UnlockBits(aBd);
-            return aData;
+            // A read-only lock copies the rectangle and unlocks at once.
+            BitmapData aBd;
+            return LockPixData(a, aRect, ImageLockMode.ReadOnly, out aBd);
         }
 
         /// <summary>
@@ -92,7 +82,10 @@ namespace DalvaLor.Drawing.PixelUtils {
 
             // WriteOnly skips the read, so the returned array is all zeros rather than the image
             // contents.
-            // Read a row at a time, following the stride as PixData does.
+            // Locking as 32bpp ARGB converts from any source format, so each int is one pixel
+            // regardless of how the bitmap is stored. Rows are read one at a time: the stride is
+            // the whole bitmap's row when the bitmap is already 32bpp ARGB, so a narrower
+            // rectangle's rows are not contiguous.
             if ( lockMode != ImageLockMode.WriteOnly ) {
                 for (int row = 0; row < aRect.Height; row++) {
                     Marshal.Copy(new IntPtr(aBd.Scan0.ToInt64() + (long)row * aBd.Stride), aData, row * aRect.Width, aRect.Width);

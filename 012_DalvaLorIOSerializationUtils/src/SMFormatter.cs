@@ -196,7 +196,7 @@ namespace DalvaLor.IO.SerializationUtils
 		protected override void WriteDateTime(DateTime val, string name) 
 		{
 			// The round-trip form keeps fractions of a second and the Kind.
-			WriteVal(val.ToString("o",System.Globalization.CultureInfo.InvariantCulture),name,WritingRefType==val.GetType()?null:val.GetType());
+			WriteParsableFromToString(val,name,"o");
 		}
 		 
 				
@@ -208,13 +208,13 @@ namespace DalvaLor.IO.SerializationUtils
 				
 		protected override void WriteDouble(double val, string name) 
 		{
-			WriteVal(val.ToString("R",System.Globalization.CultureInfo.InvariantCulture),name,WritingRefType==val.GetType()?null:val.GetType());
+			WriteParsableFromToString(val,name,"R");
 		}
 		 
 				
 		protected override void WriteSingle(float val, string name) 
 		{
-			WriteVal(val.ToString("R",System.Globalization.CultureInfo.InvariantCulture),name,WritingRefType==val.GetType()?null:val.GetType());
+			WriteParsableFromToString(val,name,"R");
 		}
 		 
 				
@@ -322,9 +322,13 @@ namespace DalvaLor.IO.SerializationUtils
 		#endregion
 		private void WriteParsableFromToString(object val,string name)
 		{
-			// Numbers are written in the invariant culture, in which they are read back.
+			WriteParsableFromToString(val,name,null);
+		}
+		private void WriteParsableFromToString(object val,string name,string format)
+		{
+			// Numbers and dates are written in the invariant culture, in which they are read back.
 			IFormattable formattable=val as IFormattable;
-			string text=formattable!=null?formattable.ToString(null,System.Globalization.CultureInfo.InvariantCulture):val.ToString();
+			string text=formattable!=null?formattable.ToString(format,System.Globalization.CultureInfo.InvariantCulture):val.ToString();
 			WriteVal(text,name,WritingRefType==val.GetType()?null:val.GetType());
 		}
 		private void WriteVal(string val,string name,Type type)

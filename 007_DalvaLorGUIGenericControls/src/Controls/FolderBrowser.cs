@@ -95,13 +95,15 @@ namespace DalvaLor.GUI.GenericControls.Controls
             Populate(parent);
 			parent.TreeViewNode.Expand();
 
+			// A trailing separator is ignored, so "C:\Temp\" matches "C:\Temp".
+			string wanted = di.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 			foreach (TreeNode child in parent.TreeViewNode.Nodes) {
 				BrowserNode bn = (BrowserNode)child.Tag;
 				DirectoryInfo bndi = new DirectoryInfo(bn.GetPath());
 				// Compared ignoring case because Windows paths are case-insensitive; "c:\temp"
-				// matches "C:\Temp". A trailing separator is ignored too, so "C:\Temp\" matches.
+				// matches "C:\Temp".
 				if (string.Equals(bndi.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar),
-					di.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar), StringComparison.OrdinalIgnoreCase)) {
+					wanted, StringComparison.OrdinalIgnoreCase)) {
 					return bn;
 				}
 			}
