@@ -86,6 +86,17 @@ namespace ButtonIt.Tests {
 			typeof(Control).GetMethod("On" + what, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
 		}
 
+		/// <summary>
+		/// Calls an event handler of o, or of one of its base classes, as its event would.
+		/// </summary>
+		public static void Handler(object o, string method, object sender, EventArgs e) {
+			Type type = o.GetType();
+			while (type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance) == null) {
+				type = type.BaseType;
+			}
+			type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { sender, e });
+		}
+
 		public static Control Row(PropertyLayout layout, string label) {
 			foreach (GroupBox box in layout.GroupBoxes.Values) {
 				foreach (Control c in box.Controls) {
@@ -135,7 +146,8 @@ namespace ButtonIt.Tests {
 
 			Serialize.Save(AllSettings.Instance, file);
 			DialogAnswerer.Answer("Yes");        // "You have unsaved changes…"
-			typeof(StdApplication).GetMethod("OpenFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form.App, new object[] { file });
+			MethodInfo openFile = typeof(StdApplication).GetMethod("OpenFile", BindingFlags.NonPublic | BindingFlags.Instance);
+			openFile.Invoke(form.App, new object[] { file });
 			AllSettings loaded = AllSettings.Instance;
 
 			Assert.AreEqual(buttons, loaded.GetButtonGroup("Default").Buttons.Count);
@@ -149,7 +161,7 @@ namespace ButtonIt.Tests {
 			string broken = Path.Combine(TheProgram.WorkDir, "broken.btn");
 			File.WriteAllText(broken, "not a project");
 			Assert.Throws(typeof(TargetInvocationException), delegate {
-				typeof(StdApplication).GetMethod("OpenFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form.App, new object[] { broken });
+				openFile.Invoke(form.App, new object[] { broken });
 			});
 			Assert.AreEqual(file, typeof(StdApplication).GetField("fileName", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form.App), "Save still writes the open document's own file");
 
@@ -214,7 +226,7 @@ namespace ButtonIt.Tests {
 			ArbitraryBindingsControl states = new ArbitraryBindingsControl();
 			DialogAnswerer.Answer("Yes");        // "Are you sure you want to remove this state?", if asked
 			try {
-				typeof(ArbitraryBindingsControl).GetMethod("removeStateButton_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(states, new object[] { null, EventArgs.Empty });
+				TheProgram.Handler(states, "removeStateButton_Click", null, EventArgs.Empty);
 			} finally {
 				DialogAnswerer.Forget();
 			}

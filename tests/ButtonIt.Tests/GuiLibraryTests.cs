@@ -104,7 +104,7 @@ namespace ButtonIt.Tests {
 
 			TextBox hex = (TextBox) Field(picker, "webColorTextBox");
 			hex.Text = "";
-			Invoke(picker, "webColorTextBox_KeyPress", hex, new KeyPressEventArgs('f'));
+			TheProgram.Handler(picker, "webColorTextBox_KeyPress", hex, new KeyPressEventArgs('f'));
 			Assert.AreEqual(100, picker.Colour.A, "typing a colour keeps the transparency");
 
 			GroupBox saved = (GroupBox) Field(picker, "savedGroupBox");
@@ -172,7 +172,7 @@ namespace ButtonIt.Tests {
 			chooser.Items.Add(new Labelled("About"));
 			chooser.Items.Add(home);
 			((ComboBox) Field(chooser, "comboBox")).SelectedIndex = 1;
-			Invoke(chooser, "comboBox_TextChanged", null, EventArgs.Empty);        // after the selection, as on Windows
+			TheProgram.Handler(chooser, "comboBox_TextChanged", null, EventArgs.Empty);        // after the selection, as on Windows
 			Assert.AreSame(home, chooser.Selected);
 
 			EditableListUnderTest list = new EditableListUnderTest();
@@ -180,7 +180,7 @@ namespace ButtonIt.Tests {
 			DialogAnswerer.Forget();
 			DialogAnswerer.Answer("Yes");        // "Are you sure…?", unless it was told not to ask again
 			try {
-				Invoke(list, "removeButton_Click", null, EventArgs.Empty);
+				TheProgram.Handler(list, "removeButton_Click", null, EventArgs.Empty);
 			} finally {
 				DialogAnswerer.Forget();
 			}
@@ -194,14 +194,6 @@ namespace ButtonIt.Tests {
 
 		private static object Field(object o, string name) {
 			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-		}
-
-		private static void Invoke(object o, string method, object sender, EventArgs e) {
-			Type type = o.GetType();
-			while (type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance) == null) {
-				type = type.BaseType;
-			}
-			type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { sender, e });
 		}
 
 		private static void Click(Control c, int x, int y) {
