@@ -138,8 +138,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 		public Rectangle NormalRectangle(ButtonInstance inst)
 		{
 			IStyle style	= bindingProvider.GetStyle(GuiState.Unselected, inst);
-			Rectangle rect	= inst.GetRectangle(style, inst.Group.ButtonContext);
-			return rect;
+			return inst.GetRectangle(style, inst.Group.ButtonContext);
 		}
 
 		private bool PointIsInNormalRectangle(ButtonInstance inst, Point pt)

@@ -870,7 +870,7 @@ namespace DalvaLor.Apps.ButtonIt.ProjectClasses
       }
       // Pads the width to the widest button measured into the context, so fixed-width groups line
       // up.
-      if (context.FixedSize == true)
+      if (context.FixedSize)
       {
         content = ImageProcess.AddTransparentBorder(content, context.BiggestWidth - content.Width, 0);
       }

@@ -145,10 +145,10 @@ namespace DalvaLor.Apps.ButtonIt.Styles
                 if (scaleBevel)
                 {
                     //for some reason this looks better - better make sure edge doesn't vanish
-                    float scaleFactor = (float)0.995;
+                    float scaleFactor = 0.995F;
 
                     scaleDownTransform = new Matrix();
-                    scaleDownTransform.Scale((float)scaleFactor, (float)scaleFactor);
+                    scaleDownTransform.Scale(scaleFactor, scaleFactor);
                     // The offsets keep the shrunk path roughly centred. For a 200-pixel width, the
                     // offset is about 0.5 px.
                     scaleDownTransform.Translate((float)lightParams.TotalWidth * (1.0f - scaleFactor) * 0.5f, (float)lightParams.TotalHeight * (1.0f - scaleFactor) * 0.5f);
