@@ -9,8 +9,8 @@ namespace DalvaLor.Collections {
 		public delegate int ComparerMethod(Object obj1, Object obj2);
 		private ComparerMethod comp;
 
-		public Sorter(ComparerMethod IComp) {
-			comp = IComp;
+		public Sorter(ComparerMethod comparerMethod) {
+			comp = comparerMethod;
 		}
 
    	public int Compare(Object x, Object y){
