@@ -172,7 +172,7 @@ namespace DalvaLor.Drawing.ColourReduction
 		protected OctNode MakeNode(int level)
 		{
 			OctNode pn;
-			bool bLeaf = ((level >= leaf_level) ? true : false);
+			bool bLeaf = level >= leaf_level;
 
 			if(bLeaf)
 			{
