@@ -668,7 +668,7 @@ namespace DalvaLor.GUI.GenericControls.Controls
 		double shownXMin = 0, shownXMax = 0, shownYMin = 0, shownYMax = 0;
 		private void Graph_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if (this.mouseScale == true)
+			if (this.mouseScale)
 			{
 				// Solves for the max that keeps the value grabbed at mouse-down under the cursor,
 				// with the min held fixed. For x: xMin 0, grabbed 5, width 200, cursor 100 right

@@ -357,8 +357,7 @@ namespace DalvaLor.GUI.GenericControls.Controls
 			}
 			Point topLeft = Map(dayStart, periodStart);
 			Point bottomRight = Map(dayEnd + 1, periodEnd + 1);
-			Rectangle rect = new Rectangle (topLeft.X, topLeft.Y, bottomRight.X - topLeft.X, bottomRight.Y - topLeft.Y);
-			return rect;
+			return new Rectangle (topLeft.X, topLeft.Y, bottomRight.X - topLeft.X, bottomRight.Y - topLeft.Y);
 		}
 
 		protected override void OnPaint(PaintEventArgs pe)

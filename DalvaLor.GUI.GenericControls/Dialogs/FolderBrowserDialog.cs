@@ -252,8 +252,8 @@ namespace DalvaLor.GUI.GenericControls.Dialogs {
         }
 
         private void favouriteLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
-            LinkLabel lll = sender as LinkLabel;
-            this.folderBrowser1.SelectDirectory(lll.Tag as string);
+            LinkLabel favouriteLink = sender as LinkLabel;
+            this.folderBrowser1.SelectDirectory(favouriteLink.Tag as string);
         }
 
         private void removeFromFavouritesMenuItem_Click(object sender, System.EventArgs e) {
@@ -261,8 +261,8 @@ namespace DalvaLor.GUI.GenericControls.Dialogs {
             ContextMenu cm = mi.Parent as ContextMenu;
             // SourceControl is the favourite label that was right-clicked to open this menu.
             LinkLabel ll = cm.SourceControl as LinkLabel;
-            string lln = ll.Tag as string;
-            verticalLayout.Remove(lln);
+            string favouritePath = ll.Tag as string;
+            verticalLayout.Remove(favouritePath);
             SaveFavourites();
         }
 
