@@ -215,7 +215,7 @@ namespace DalvaLor.GUI.RadControls
             OnPropertyChanging(EventArgs.Empty);
             // Strings have no parameterless constructor, so a new item starts as an empty string.
             // Any other EditedType needs a public parameterless constructor, or Activator throws.
-            object o = editedType == typeof(string) ? "" : (object)Activator.CreateInstance(editedType); //Creat class instance, special consideration for strings
+            object o = editedType == typeof(string) ? "" : Activator.CreateInstance(editedType); //Creat class instance, special consideration for strings
             addMethod.Invoke(collection, new object[] { o });                               //Call Add(object) on collection
             // Entries are 1-based item numbers kept in step with the collection, so combo index
             // equals collection index. With 3 items, this adds 4.

@@ -114,8 +114,7 @@ namespace DalvaLor.GUI.RadControls
 					attr=customAttributes[0] as Attribute;
 				}
 			}
-			Control c=MakeControl(attr,curValue);
-			return c;
+			return MakeControl(attr,curValue);
 		}
 
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
