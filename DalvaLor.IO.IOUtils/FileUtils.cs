@@ -119,8 +119,7 @@ namespace DalvaLor.IO.IOUtils
     //  - Is Web Compatible without encoding (no spaces)
     public static string MakeWebCompatible(string name)
     {
-      name = MakeFileSystemCompatible(name, false);
-      return name;
+      return MakeFileSystemCompatible(name, false);
     }
 
     public static string GetEmbeddedTextResource(string name)
