@@ -530,8 +530,7 @@ namespace DalvaLor.IO.SerializationUtils
 			if (type!=null && type!="")
 			{
 				string assembly=element.GetAttribute("assembly");
-				Type retVal=GetBoundType(assembly,type);
-				return retVal;
+				return GetBoundType(assembly,type);
 			}
 			return null;
 		}

@@ -112,14 +112,12 @@ namespace DalvaLor.IO.SerializationUtils {
     }
 
     public static object DeserialiseBinaryRaw (Stream stream) {
-      object result = binaryFormatter.Deserialize (stream);
-      return result;
+      return binaryFormatter.Deserialize (stream);
     }
 
     public static object DeserialiseBinaryRaw (byte[] serialised) {
       Stream stream = new MemoryStream (serialised);
-      object result = binaryFormatter.Deserialize (stream);
-      return result;
+      return binaryFormatter.Deserialize (stream);
     }
 
     public static object DeserialiseXml (string serialized) {
@@ -128,8 +126,7 @@ namespace DalvaLor.IO.SerializationUtils {
       writer.Write (serialized);
       writer.Flush ();
       stream.Position = 0;
-      object result = soapFormatter.Deserialize (stream);
-      return result;
+      return soapFormatter.Deserialize (stream);
     }
     #endregion
 
