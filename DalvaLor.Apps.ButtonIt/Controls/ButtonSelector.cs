@@ -140,15 +140,15 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 
 		private void groupButton_Click(object sender, System.EventArgs e)
 		{
-			DalvaLor.GUI.GenericControls.Controls.ImageButton ib = sender as DalvaLor.GUI.GenericControls.Controls.ImageButton;
-			DalvaLor.Apps.ButtonIt.ProjectClasses.ButtonGroup group = ib.Tag as DalvaLor.Apps.ButtonIt.ProjectClasses.ButtonGroup;
-			DalvaLor.GUI.GenericControls.Controls.VerticalLayout vert = new DalvaLor.GUI.GenericControls.Controls.VerticalLayout();
+			ImageButton ib = sender as ImageButton;
+			ButtonGroup group = ib.Tag as ButtonGroup;
+			VerticalLayout vert = new VerticalLayout();
 			
 			// write the whole group in
-			foreach (DalvaLor.Apps.ButtonIt.ProjectClasses.ButtonSpec buttonSpec in group.Buttons)
+			foreach (ButtonSpec buttonSpec in group.Buttons)
 			{
-				Bitmap content		= DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.GetContentBitmap(GuiState.Unselected, buttonSpec, DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.Style);
-				Bitmap bitmap		= buttonSpec.GenerateImage(DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.Style, group.ButtonContext, content);
+				Bitmap content		= AllSettings.Instance.GetContentBitmap(GuiState.Unselected, buttonSpec, AllSettings.Instance.Style);
+				Bitmap bitmap		= buttonSpec.GenerateImage(AllSettings.Instance.Style, group.ButtonContext, content);
 				Panel panel = new Panel();
 				
 				panel.BackgroundImage		= bitmap;
@@ -162,7 +162,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 				vert.Add(panel);
 			}
 			
-			DalvaLor.GUI.GenericControls.Dialogs.ControlDisplayer.Popup(vert);
+			ControlDisplayer.Popup(vert);
 		}
 
 		private Panel mouseDownPanel = null;
@@ -179,7 +179,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 			{
 				if ( ! mouseDownPanel.ClientRectangle.Contains(new Point(e.X,e.Y)))
 				{
-					DalvaLor.Apps.ButtonIt.ProjectClasses.ButtonSpec spec = mouseDownPanel.Tag as DalvaLor.Apps.ButtonIt.ProjectClasses.ButtonSpec;
+					ButtonSpec spec = mouseDownPanel.Tag as ButtonSpec;
 					mouseDownPanel.DoDragDrop(spec, DragDropEffects.Copy);
 					// must close menu when drag starts?
 					Form menuForm = mouseDownPanel.FindForm();
@@ -200,7 +200,7 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 		private void buttonPanel_Click(object sender, EventArgs e)
 		{
 			Panel panel = sender as Panel;
-			DalvaLor.Apps.ButtonIt.ProjectClasses.ButtonSpec spec = panel.Tag as DalvaLor.Apps.ButtonIt.ProjectClasses.ButtonSpec;
+			ButtonSpec spec = panel.Tag as ButtonSpec;
 			Form1.Instance.AddInstance(spec);
 		}
 
@@ -210,19 +210,19 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 		{
 			if (this.Visible)
 			{
-				orientationButton.Text		= DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.HorizontalOrientation ? ">" : "v";
-				orientationButton.EmbeddedKey	= DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.HorizontalOrientation ? "RightArrow2" : "DownArrow2";
+				orientationButton.Text		= AllSettings.Instance.HorizontalOrientation ? ">" : "v";
+				orientationButton.EmbeddedKey	= AllSettings.Instance.HorizontalOrientation ? "RightArrow2" : "DownArrow2";
 
 				menuPanel.Controls.Clear();
 				horzLayout = new HorizontalLayout();
 
-				foreach (DalvaLor.Apps.ButtonIt.ProjectClasses.ButtonGroup buttonGroup in DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.ButtonGroups)
+				foreach (ButtonGroup buttonGroup in AllSettings.Instance.ButtonGroups)
 				{
 					if (buttonGroup.Buttons.Count > 0)
 					{
 						Label label					= ControlUtils.MeasuredLabel(buttonGroup.Name);
 						horzLayout.Add(label);
-						DalvaLor.GUI.GenericControls.Controls.ImageButton ib	= new DalvaLor.GUI.GenericControls.Controls.ImageButton();
+						ImageButton ib	= new ImageButton();
 						ib.BackColor				= Color.FromArgb(0, 255, 255, 255);
 						ib.EmbeddedKey				= "DownArrow";
 						ib.Name						= "downButton";
@@ -238,9 +238,9 @@ namespace DalvaLor.Apps.ButtonIt.Controls
 
 		private void orientationButton_Click(object sender, System.EventArgs e)
 		{
-			DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.HorizontalOrientation = !DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.HorizontalOrientation;
-			orientationButton.Text		= DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.HorizontalOrientation ? ">" : "v";
-			orientationButton.EmbeddedKey	= DalvaLor.Apps.ButtonIt.ProjectClasses.AllSettings.Instance.HorizontalOrientation ? "RightArrow2" : "DownArrow2";
+			AllSettings.Instance.HorizontalOrientation = !AllSettings.Instance.HorizontalOrientation;
+			orientationButton.Text		= AllSettings.Instance.HorizontalOrientation ? ">" : "v";
+			orientationButton.EmbeddedKey	= AllSettings.Instance.HorizontalOrientation ? "RightArrow2" : "DownArrow2";
 		}
 	}
 }
