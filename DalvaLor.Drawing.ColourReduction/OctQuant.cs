@@ -441,9 +441,8 @@ namespace DalvaLor.Drawing.ColourReduction
 
 			public Color GetColor()
 			{
-				// The leaf colour is the average of the pixels it holds. It is opaque because its
-				// alpha is 255.
-				return Color.FromArgb(O_NumColor, sum.red / count, sum.green / count, sum.blue / count);
+				// The leaf colour is the average of the pixels it holds, and opaque.
+				return Color.FromArgb(255, sum.red / count, sum.green / count, sum.blue / count);
 			}
 
 			public int GetIndex()
